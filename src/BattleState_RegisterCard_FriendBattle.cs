@@ -1,0 +1,14 @@
+using UnityEngine;
+using JiniUtilities;
+
+public class BattleState_RegisterCard_FriendBattle : FSMState<GlobalDefines.eFSM_Battle_State>
+{
+    public override void Enter(object param1, object param2, object param3)
+    {
+        base.Enter(param1, param2, param3);
+
+        EventSystem.Handler.Broadcast(new EventSystem.Msg.Show_Panel(false, Panel_Hud.name, true));
+        EventSystem.Handler.Broadcast(new EventSystem.Msg.Show_Panel(true, Panel_RegisterCards_FriendBattle.name, true));
+        EventSystem.Handler.Broadcast(new EventSystem.Msg.Show_Panel(false, Panel_RegisterDistrict.name, true));
+    }
+}
