@@ -345,7 +345,7 @@ public class BattleManager : Singleton<BattleManager>, EventSystem.Listener {
         _listIgras.RemoveAt(_listIgras.Count - 1);
     }
 
-    public void AddPlayer(int summoner_key, int key, bool use_in_inventory, CardInfo[] cardinfos)
+    public void AddPlayer(int summoner_key, int key, bool use_in_inventory, params CardInfo[] cardinfos)
     {
         List<CardInfo> new_cardinfos = new List<CardInfo>(cardinfos);
         List<CardInfo> empty_card_infos = new_cardinfos.FindAll(x => x._cardType == GlobalDefines.eImageTargetType.None);

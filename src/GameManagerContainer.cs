@@ -64,6 +64,13 @@ public class GameManagerContainer : MonoBehaviour
 
 	public bool isPopupNotify;
 
+    // Web request state: what to do when restarts run out, and the clock values each request sends.
+    public System.Action eventDisconnected = () => Instance.SendRestartWebclient(false);
+    public long validTime;
+    public long localTimeMsec;
+    public class TimeSig { public long Value; }
+    public TimeSig MobileLocalTimeSig = new TimeSig();
+
     #region Properties
 
     public TableManager TableManager
@@ -184,6 +191,14 @@ public class GameManagerContainer : MonoBehaviour
         {
 
         }
+    }
+
+    /// <summary>
+    /// Restarts after a failed request: an expired session and a lost connection each go back to loading.
+    /// </summary>
+    public void SendRestartWebclient(bool expire)
+    {
+        if (expire) webAgent.SendSessionOut(); else webAgent.SendNetworkDisconnect();
     }
 
     /// <summary>

@@ -49,7 +49,7 @@ public class Panel_BibleDetails : Panel_Base
 	// Use this for initialization
 	void Start()
 	{
-		Show (show: true, tween: false);
+		Show(true);
 
 		GetComponent<UIPanel>().depth = 600;
 
@@ -176,7 +176,7 @@ public class Panel_BibleDetails : Panel_Base
 			Table_Skill.Data.Values table_skill = Table_Skill.Data.GetItem(list_skills[i]);
 			GameObject go = NGUITools.AddChild(go_table_skills, PrefabLoader.GetPrefab("UISkillItemInBible"));
 			go.GetComponent<UISkillItemInBible>().show_attack_value = false;
-			go.GetComponent<UISkillItemInBible>().SetItem(table_skill);
+			go.GetComponent<UISkillItemInBible>().SetItem(table_skill, null);
 			go.GetComponent<UISkillItemInBible>().eventClick = delegate(Table_Skill.Data.Values skill) {
 
 				// not playing anywhey
@@ -198,7 +198,7 @@ public class Panel_BibleDetails : Panel_Base
 			Table_Skill.Data.Values table_skill = Table_Skill.Data.GetItem(list_skills[i]);
 			GameObject go = NGUITools.AddChild(go_table_basic_skills.gameObject, PrefabLoader.GetPrefab("UISkillItemInBible"));
 			go.GetComponent<UISkillItemInBible>().show_attack_value = false;
-			go.GetComponent<UISkillItemInBible>().SetItem(table_skill);
+			go.GetComponent<UISkillItemInBible>().SetItem(table_skill, null);
 			go.GetComponent<UISkillItemInBible>().eventClick = delegate(Table_Skill.Data.Values skill) {
 
 				// not playing anywhey

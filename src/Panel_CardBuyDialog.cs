@@ -22,7 +22,7 @@ public class Panel_CardBuyDialog : Panel_Base
 	// Use this for initialization
 	void Start()
 	{
-		Show(show: true, tween: false);
+		Show(true);
 
 		label_message.text = message;
 		label_price.text = string.Format("{0:n0}", price);

@@ -55,7 +55,7 @@ public class Panel_CardDetails_Igras : Panel_Base
 	// Use this for initialization
 	void Start()
 	{
-		Show(show: true, tween: false);
+		Show(true);
 
 		GetComponent<UIPanel>().depth = 101;
 

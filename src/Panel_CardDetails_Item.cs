@@ -24,7 +24,7 @@ public class Panel_CardDetails_Item : Panel_Base
 	// Use this for initialization
 	void Start()
 	{
-		Show(show: true, tween: false);
+		Show(true);
 
 		GetComponent<UIPanel>().depth = 101;
 

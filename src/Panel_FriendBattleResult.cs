@@ -67,7 +67,7 @@ public class Panel_FriendBattleResult : Panel_Base {
 
 		GameSoundManager.Instance.PlaySFX(GameSoundManager.GameSound.battle_result);
 
-		Show ();
+		Show (true);
 
 		//set igrs image
 		texture_igras_player1.mainTexture = GameManagerContainer.Instance.ResourceManager.LoadIgrasFull(player1.TableInfo._icon);

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 using JiniUtilities;
 using CYVATIX.TBL;
-using CYVATIX.TBL.Table_Enum;
+using static CYVATIX.TBL.Table_Enum;
 
 public class Panel_RegisterCard : Panel_Base
 {

@@ -708,12 +708,12 @@ public class Panel_RegisterCards_SingleBattle : Panel_Base
 				grid.AddChild(item.transform);
 
 				item.GetComponent<UISingleBattleCardItem>().SetCard(
-					cardObject: skill,
-					name: TableManager.GetString(skill._name),
-					only_one_count: GamePlayer.Instance.GetSkillCardCount(skill._consume_card_id).ToString(),
-					remaining_time: GamePlayer.Instance.GetSkillCard(skill._consume_card_id).remain_time_string,
-					sprite_main: GameManagerContainer.Instance.ResourceManager.LoadIgrasSkillCard(skill._icon),
-					eCardFrameType: skill._grade == 5 ? GlobalDefines.eCardFrameType.SSR : skill._grade == 4 ? GlobalDefines.eCardFrameType.SR : GlobalDefines.eCardFrameType.R,
+					card_data: skill,
+					card_name: TableManager.GetString(skill._name),
+					card_count: GamePlayer.Instance.GetSkillCardCount(skill._consume_card_id).ToString(),
+					card_timelimit: GamePlayer.Instance.GetSkillCard(skill._consume_card_id).remain_time_string,
+					card_texture: GameManagerContainer.Instance.ResourceManager.LoadIgrasSkillCard(skill._icon),
+					card_frame_type: skill._grade == 5 ? GlobalDefines.eCardFrameType.SSR : skill._grade == 4 ? GlobalDefines.eCardFrameType.SR : GlobalDefines.eCardFrameType.R,
 					eventClick: (UISingleBattleCardItem item2) => {
 						eventClickCardInInventory(item2);
 					}
@@ -753,12 +753,12 @@ public class Panel_RegisterCards_SingleBattle : Panel_Base
 			grid.AddChild(go.transform);
 
 			go.GetComponent<UISingleBattleCardItem>().SetCard(
-				cardObject: item,
-				name: TableManager.GetString(item._name),
-				only_one_count: GamePlayer.Instance.GetItemCardCount(item._key).ToString(),
-				remaining_time: GamePlayer.Instance.GetItemCard(item._key).remain_time_string,
-				sprite_main: GameManagerContainer.Instance.ResourceManager.LoadItemCard(item._icon),
-				eCardFrameType: item._grade == 5 ? GlobalDefines.eCardFrameType.SSR : item._grade == 4 ? GlobalDefines.eCardFrameType.SR : GlobalDefines.eCardFrameType.R,
+				card_data: item,
+				card_name: TableManager.GetString(item._name),
+				card_count: GamePlayer.Instance.GetItemCardCount(item._key).ToString(),
+				card_timelimit: GamePlayer.Instance.GetItemCard(item._key).remain_time_string,
+				card_texture: GameManagerContainer.Instance.ResourceManager.LoadItemCard(item._icon),
+				card_frame_type: item._grade == 5 ? GlobalDefines.eCardFrameType.SSR : item._grade == 4 ? GlobalDefines.eCardFrameType.SR : GlobalDefines.eCardFrameType.R,
 				eventClick: (UISingleBattleCardItem item2) => {
 					eventClickCardInInventory(item2);
 				}
@@ -830,12 +830,12 @@ public class Panel_RegisterCards_SingleBattle : Panel_Base
 			grid.AddChild(go.transform);
 
 			go.GetComponent<UISingleBattleCardItem>().SetCard(
-				cardObject: item,
-				name: TableManager.GetString(item._name),
-				only_one_count: GamePlayer.Instance.GetIgrasCardCount(item._key).ToString(),
-				remaining_time: GamePlayer.Instance.GetIgrasCard(item._key).remain_time_string,
-				sprite_main: GameManagerContainer.Instance.ResourceManager.LoadIgrasBible(item._icon.ToString()),
-				eCardFrameType: item._grade == 5 ? GlobalDefines.eCardFrameType.SSR : item._grade == 4 ? GlobalDefines.eCardFrameType.SR : GlobalDefines.eCardFrameType.R,
+				card_data: item,
+				card_name: TableManager.GetString(item._name),
+				card_count: GamePlayer.Instance.GetIgrasCardCount(item._key).ToString(),
+				card_timelimit: GamePlayer.Instance.GetIgrasCard(item._key).remain_time_string,
+				card_texture: GameManagerContainer.Instance.ResourceManager.LoadIgrasBible(item._icon.ToString()),
+				card_frame_type: item._grade == 5 ? GlobalDefines.eCardFrameType.SSR : item._grade == 4 ? GlobalDefines.eCardFrameType.SR : GlobalDefines.eCardFrameType.R,
 				eventClick: (UISingleBattleCardItem item2) => {
 					eventClickCardInInventory(item2);
 				}

@@ -1,6 +1,6 @@
-using CYVATIX.TBL.Table_Enum;
-using CYVATIX.TBL.Table_Igras;
-using CYVATIX.TBL.Table_Item;
+using static CYVATIX.TBL.Table_Enum;
+using static CYVATIX.TBL.Table_Igras;
+using static CYVATIX.TBL.Table_Item;
 using UnityEngine;
 using Values = CYVATIX.TBL.Table_Igras.Data.Values;
 

@@ -1,5 +1,5 @@
-using CYVATIX.TBL.Table_Igras;
-using CYVATIX.TBL.Table_Item;
+using static CYVATIX.TBL.Table_Igras;
+using static CYVATIX.TBL.Table_Item;
 using UnityEngine;
 using Values = CYVATIX.TBL.Table_Igras.Data.Values;
 

@@ -1,7 +1,7 @@
 using System;
-using CYVATIX.TBL.Table_Enum;
-using CYVATIX.TBL.Table_Igras;
-using CYVATIX.TBL.Table_Item;
+using static CYVATIX.TBL.Table_Enum;
+using static CYVATIX.TBL.Table_Igras;
+using static CYVATIX.TBL.Table_Item;
 using UnityEngine;
 using UnityEngine.UI;
 using Values = CYVATIX.TBL.Table_Igras.Data.Values;

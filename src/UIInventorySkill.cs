@@ -1,6 +1,6 @@
 using System;
-using CYVATIX.TBL.Table_Enum;
-using CYVATIX.TBL.Table_Skill;
+using static CYVATIX.TBL.Table_Enum;
+using static CYVATIX.TBL.Table_Skill;
 using UnityEngine;
 using UnityEngine.UI;
 using Values = CYVATIX.TBL.Table_Skill.Data.Values;

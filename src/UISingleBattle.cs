@@ -2,9 +2,9 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using CYVATIX.TBL;
-using CYVATIX.TBL.Table_Enum;
-using CYVATIX.TBL.Table_Skill;
-using CYVATIX.TBL.Table_Igras;
+using static CYVATIX.TBL.Table_Enum;
+using static CYVATIX.TBL.Table_Skill;
+using static CYVATIX.TBL.Table_Igras;
 
 using JiniUtilities;
 

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 using CYVATIX.TBL;
-using CYVATIX.TBL.Table_Skill;
-using CYVATIX.TBL.Table_Igras;
+using static CYVATIX.TBL.Table_Skill;
+using static CYVATIX.TBL.Table_Igras;
 
 using JiniUtilities;
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using CYVATIX.TBL;
-using CYVATIX.TBL.Table_Skill;
+using static CYVATIX.TBL.Table_Skill;
 
 using JiniUtilities;
 

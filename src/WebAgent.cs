@@ -14,7 +14,7 @@ public class WebAgent : MonoSingleton<WebAgent>
 {
 	string sessionkey;
 	string maintenanceUrl = "http://game-cdn.example/maintenance.json";
-	string url = "https://game-api.example/jungle/api/";
+	string url = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://game-api.example/jungle/api/";
 
 	public string GetSessionkey
 	{
@@ -236,7 +236,7 @@ public class WebAgent : MonoSingleton<WebAgent>
 
 			if( restartCount >= 5 && eventFail != null )
 			{
-				eventFail(result);
+				eventFail(new WebError { RequestID = api, WebErrorMessage = "network error" });
 			}
 			else
 			{

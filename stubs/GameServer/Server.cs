@@ -1,0 +1,140 @@
+// Stand-in for the game server: an HTTP listener on a loopback port that answers the game's *.do
+// calls with "<code>&<json>" and serves the notice pictures (/img/<name>.png).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+using System.Text;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using System.Threading;
+
+namespace GameServer
+{
+    static class Program
+    {
+        static void Main(string[] args)
+        {
+            int port = int.Parse(args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("GAME_SERVER_PORT") ?? "8642");
+            Server s = Server.Start(port);
+            Console.WriteLine("listening on " + s.BaseUrl);
+            Thread.Sleep(Timeout.Infinite);
+        }
+    }
+
+    public partial class Server
+    {
+        HttpListener listener;
+        public string BaseUrl { get; private set; }
+
+        public static Server Start(int port)
+        {
+            var s = new Server { BaseUrl = "http://127.0.0.1:" + port + "/" };
+            s.LoadTables();
+            s.Seed();
+            s.listener = new HttpListener();
+            s.listener.Prefixes.Add(s.BaseUrl);
+            s.listener.Start();
+            new Thread(s.Loop) { IsBackground = true }.Start();
+            return s;
+        }
+
+        public void Stop()
+        {
+            listener.Close();
+        }
+
+        // One request at a time, so the state needs no locks.
+        void Loop()
+        {
+            while (true)
+            {
+                HttpListenerContext ctx;
+                try { ctx = listener.GetContext(); }
+                catch (Exception) { return; }
+                string[] url = ctx.Request.RawUrl.Split('?', 2);
+                string path = url[0];
+                byte[] body;
+                if (path.EndsWith(".do"))
+                {
+                    ctx.Response.ContentType = "text/plain; charset=utf-8";
+                    body = Encoding.UTF8.GetBytes(Request(path.Substring(path.LastIndexOf('/') + 1), url.Length > 1 ? url[1] : ""));
+                }
+                else if (path.StartsWith("/img/") && path.EndsWith(".png"))
+                {
+                    ctx.Response.ContentType = "image/png";
+                    body = Png;
+                }
+                else
+                {
+                    ctx.Response.StatusCode = 404;
+                    body = new byte[0];
+                }
+                ctx.Response.OutputStream.Write(body, 0, body.Length);
+                ctx.Response.Close();
+            }
+        }
+
+        // The agent appends its values unescaped, so '+' in base64 must stay '+'.
+        string Request(string api, string query)
+        {
+            var q = new Dictionary<string, string>();
+            foreach (string pair in query.Split('&', StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] kv = pair.Split('=', 2);
+                q[Uri.UnescapeDataString(kv[0])] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1]) : "";
+            }
+            try
+            {
+                object result = Answer(api.Substring(0, api.Length - 3), q);
+                return result == null ? "88888&{}" : "0&" + JsonSerializer.Serialize(result, Json);
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine("game server: " + api + ": " + e.Message);
+                return "1&{}";
+            }
+        }
+
+        static readonly JsonSerializerOptions Json = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
+        // A 1x1 opaque PNG: signature, IHDR, IDAT (zlib of one filtered scanline), IEND.
+        static readonly byte[] Png = MakePng();
+
+        static byte[] MakePng()
+        {
+            var zipped = new MemoryStream();
+            using (var z = new ZLibStream(zipped, CompressionLevel.Optimal))
+                z.Write(new byte[] { 0, 0x4c, 0x9a, 0x3c }, 0, 4);
+            var png = new MemoryStream();
+            png.Write(new byte[] { 0x89, 0x50, 0x4e, 0x47, 0x0d, 0x0a, 0x1a, 0x0a }, 0, 8);
+            Chunk(png, "IHDR", new byte[] { 0, 0, 0, 1, 0, 0, 0, 1, 8, 2, 0, 0, 0 });
+            Chunk(png, "IDAT", zipped.ToArray());
+            Chunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        static void Chunk(Stream s, string type, byte[] data)
+        {
+            byte[] td = new byte[data.Length + 4];
+            Encoding.ASCII.GetBytes(type).CopyTo(td, 0);
+            data.CopyTo(td, 4);
+            uint crc = 0xffffffff;
+            foreach (byte b in td)
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++)
+                    crc = (crc & 1) != 0 ? 0xedb88320 ^ (crc >> 1) : crc >> 1;
+            }
+            BigEndian(s, (uint)data.Length);
+            s.Write(td, 0, td.Length);
+            BigEndian(s, ~crc);
+        }
+
+        static void BigEndian(Stream s, uint v)
+        {
+            s.Write(new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v }, 0, 4);
+        }
+    }
+}

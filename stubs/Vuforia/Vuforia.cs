@@ -1,0 +1,87 @@
+// Stand-in for Vuforia, the AR camera (a device): it starts at once, and sees the printed card that
+// the console holds up (`card <type> <key>`) until it is taken away (`card off`). A printed card is
+// an image target: a trackable carrying the game's ImgTargetInfo with that card's type and key.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace Vuforia
+{
+    public class TrackableBehaviour : MonoBehaviour { }
+
+    public class VuforiaBehaviour : MonoBehaviour
+    {
+        static VuforiaBehaviour instance;
+        public static VuforiaBehaviour Instance
+        {
+            get
+            {
+                if (!instance) { var go = new GameObject("ARCamera"); DontDestroyOnLoad(go); instance = go.AddComponent<VuforiaBehaviour>(); }
+                return instance;
+            }
+        }
+        public void RegisterVuforiaStartedCallback(Action started) { started(); }
+        public void UnregisterVuforiaStartedCallback(Action started) { }
+        public void RegisterOnPauseCallback(Action<bool> paused) { }
+        public void UnregisterOnPauseCallback(Action<bool> paused) { }
+    }
+
+    public class CameraDevice
+    {
+        public enum FocusMode { FOCUS_MODE_CONTINUOUSAUTO }
+        public static CameraDevice Instance { get; } = new CameraDevice();
+        public bool IsActive() { return true; }
+        public bool SetFocusMode(FocusMode mode) { return true; }
+    }
+
+    public static class VuforiaUnity
+    {
+        public enum VuforiaHint { HINT_MAX_SIMULTANEOUS_IMAGE_TARGETS, HINT_MAX_SIMULTANEOUS_OBJECT_TARGETS }
+        public static bool SetHint(VuforiaHint hint, int value) { return true; }
+    }
+
+    public class TrackerManager
+    {
+        public static TrackerManager Instance { get; } = new TrackerManager();
+        public StateManager GetStateManager() { return new StateManager(); }
+    }
+
+    public class StateManager
+    {
+        public IEnumerable<TrackableBehaviour> GetActiveTrackableBehaviours()
+        {
+            return ARCamera.held ? new[] { ARCamera.held } : new TrackableBehaviour[0];
+        }
+    }
+
+    /// <summary>What the camera sees: the console holds a printed card up to it.</summary>
+    internal static class ARCamera
+    {
+        internal static TrackableBehaviour held;
+
+        internal static void ShowCard(string type, int key)
+        {
+            held = global::UnityEngine.Object.FindObjectsOfType<TrackableBehaviour>(true).FirstOrDefault(t => Is(t, type, key));
+            if (held) return;
+            var go = new GameObject(type + "_" + key);
+            global::UnityEngine.Object.DontDestroyOnLoad(go);
+            held = go.AddComponent<TrackableBehaviour>();
+            Type info = Engine.GameTypes.First(t => t.Name == "ImgTargetInfo");
+            Component c = go.AddComponent(info);
+            info.GetField("_cardType", Flags).SetValue(c, Enum.Parse(info.GetField("_cardType", Flags).FieldType, type));
+            info.GetField("_tableKey", Flags).SetValue(c, key);
+        }
+
+        internal static void HideCard() { held = null; }
+
+        const System.Reflection.BindingFlags Flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+
+        static bool Is(TrackableBehaviour t, string type, int key)
+        {
+            Component info = t.gameObject.components.FirstOrDefault(c => c.GetType().Name == "ImgTargetInfo");
+            return info != null && info.GetType().GetField("_cardType", Flags).GetValue(info).ToString() == type
+                && (int)info.GetType().GetField("_tableKey", Flags).GetValue(info) == key;
+        }
+    }
+}

@@ -1,0 +1,49 @@
+// Runs the game as a player does: the console player in its own process, fed typed commands,
+// against the game-server stand-in started here on a loopback port. A "device" is a data folder
+// (PlayerPrefs and downloads), so two runs on one device share the saved login.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+
+public static class Play
+{
+    static readonly Lazy<GameServer.Server> server = new Lazy<GameServer.Server>(() => GameServer.Server.Start(FreePort()));
+    public static GameServer.Server Server { get { return server.Value; } }
+
+    public static string NewDevice() { return Directory.CreateTempSubdirectory("device").FullName; }
+
+    public static string Run(string device, params string[] commands) { return Run(device, null, commands); }
+
+    public static string Run(string device, IDictionary<string, string> env, params string[] commands)
+    {
+        var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))
+        {
+            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
+        };
+        psi.Environment["GAME_SERVER_URL"] = Server.BaseUrl + "jungle/api/";
+        psi.Environment["GAME_DATA_DIR"] = device;
+        if (env != null) foreach (var pair in env) psi.Environment[pair.Key] = pair.Value;
+        using (Process p = Process.Start(psi))
+        {
+            var log = p.StandardError.ReadToEndAsync();
+            p.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
+            p.StandardInput.Close();
+            string screen = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            File.WriteAllText(Path.Combine(device, "last-log.txt"), log.Result);
+            return screen;
+        }
+    }
+
+    static int FreePort()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+}
