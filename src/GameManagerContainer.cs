@@ -173,9 +173,9 @@ public class GameManagerContainer : MonoBehaviour
     
     void OnApplicationPause(bool pauseStatus)
     {
-        // A pauseStatus of false means the app has resumed. The letterbox request's result and
-        // error callbacks do nothing here.
-        if (pauseStatus == false)
+        // A pauseStatus of false means the app has resumed. Before a login there is no user to ask
+        // for; the letterbox request's result and error callbacks do nothing here.
+        if (pauseStatus == false && GenericSingleton<GamePlayer>.Instance.IsValidUser)
         {
             MonoSingleton<WebAgent>.Instance.GetLetterbox(GenericSingleton<GamePlayer>.Instance.SID, (result) => {
 

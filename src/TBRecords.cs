@@ -151,8 +151,8 @@ public class TBNotice
     public string open_url;
     public Texture2D texture_banner;
     public Texture2D texture_image;
-    /// <summary>Cleared when the player ticks "do not show again".</summary>
-    public bool show_again = true;
+    /// <summary>Cleared when the player ticks "do not show again", and kept across runs.</summary>
+    public bool show_again;
 
     public TBNotice(IDictionary<string, object> row)
     {
@@ -163,11 +163,13 @@ public class TBNotice
         banner_url = TBRow.Str(row, "banner_url");
         image_url = TBRow.Str(row, "image_url");
         open_url = TBRow.Str(row, "open_url");
+        show_again = PlayerPrefs.GetInt("NOTICE_HIDE_" + id, 0) == 0;
     }
 
     public void SetShowAgain(bool showAgain)
     {
         show_again = showAgain;
+        PlayerPrefs.SetInt("NOTICE_HIDE_" + id, showAgain ? 0 : 1);
     }
 
     /// <summary>The url with the player's session id added as the query parameter sid.</summary>

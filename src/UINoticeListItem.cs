@@ -12,7 +12,7 @@ public class UINoticeListItem : Panel_Base
 
 	void Start () 
 	{
-		if (notice.texture_image == null && !string.IsNullOrEmpty(notice.banner_url))
+		if (notice.texture_banner == null && !string.IsNullOrEmpty(notice.banner_url))
 		{
 			StartCoroutine(CoDownloadImage(notice.banner_url));
 		}

@@ -155,7 +155,7 @@ public class WebAgent : MonoSingleton<WebAgent>
 
 		if (_LoadResult != null)
 		{
-			_LoadResult.BaseStream.ReadTimeout = 1000;
+			if (_LoadResult.BaseStream.CanTimeout) _LoadResult.BaseStream.ReadTimeout = 1000;
 			while (_LoadResult.Peek() == -1)
 			{
 				yield return null;

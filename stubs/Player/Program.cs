@@ -25,7 +25,8 @@ namespace Player
                 if (line.Length == 0 || line.StartsWith("#")) continue;
                 System.Console.Out.WriteLine("> " + line);
                 if (line == "quit") break;
-                Engine.Guard(() => Execute(line));
+                try { Execute(line); }
+                catch (Exception e) { System.Console.Out.WriteLine("! " + e.Message); }
             }
             Engine.Quit();
         }
@@ -86,8 +87,10 @@ namespace Player
             int dot = spec.LastIndexOf('.');
             Component target = Target(spec.Substring(0, dot));
             FieldInfo f = target.GetType().GetField(spec.Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (f == null || !(f.GetValue(target) is UIInput input)) throw new Exception(spec + " is not an input");
-            input.value = text;
+            object field = f?.GetValue(target);
+            if (field is UIInput input) input.value = text;
+            else if (field is UIToggle toggle) toggle.value = text == "on";
+            else throw new Exception(spec + " is not an input or a toggle");
         }
 
         static void Tap(string name)

@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine's WWW download: fetches the address over HTTP in the background
-// from construction; a coroutine that yields it waits until it is done.
+// Stand-in for the Unity engine's WWW download: fetches the address over HTTP on construction and
+// waits for it (up to 10 s), so that the download fits the simulated frames; a coroutine that
+// yields it goes on once it is done.
 using System;
 using System.Net.Http;
 using System.Threading;
@@ -21,6 +22,7 @@ namespace UnityEngine
                 if (!response.IsSuccessStatusCode) throw new Exception((int)response.StatusCode + " " + response.ReasonPhrase);
                 return await response.Content.ReadAsByteArrayAsync(cancel.Token);
             });
+            try { download.Wait(10000); } catch (AggregateException) { }
         }
 
         public bool isDone => download.IsCompleted;

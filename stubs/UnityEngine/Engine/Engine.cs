@@ -236,7 +236,7 @@ namespace UnityEngine
             foreach (var c in src.components)
             {
                 if (c is Transform || c.destroyed) continue;
-                var copy = (Component)Activator.CreateInstance(c.GetType(), true);
+                var copy = New(c.GetType());
                 copy.Attach(go);
                 go.components.Add(copy);
                 if (copy is Behaviour b) { behaviours.Add(b); SetFlag(b, ((Behaviour)c).enabled); }
@@ -281,6 +281,13 @@ namespace UnityEngine
         {
             return !f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
                 && !typeof(Delegate).IsAssignableFrom(f.FieldType);
+        }
+
+        /// <summary>Creates a component as the engine does, also for a script without a parameterless constructor.</summary>
+        internal static Component New(Type type)
+        {
+            return (Component)(type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type));
         }
 
         // ---- placeholders ----

@@ -57,7 +57,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             if (type.IsAbstract) type = Engine.Concrete(type);
-            var c = (Component)Activator.CreateInstance(type, true);
+            var c = Engine.New(type);
             c.Attach(this);
             components.Add(c);
             if (placeholder || isPrefab) Engine.Fill(c);
