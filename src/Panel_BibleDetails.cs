@@ -180,7 +180,7 @@ public class Panel_BibleDetails : Panel_Base
 			go.GetComponent<UISkillItemInBible>().eventClick = delegate(Table_Skill.Data.Values skill) {
 
 				// not playing anywhey
-				if(GlobalDefines.IgrasAnimationType.none == igrasObj.GetComponent<IgrasAnimator>().GetCurrentAnimType())
+				if(GlobalDefines.IgrasAnimationType.idle == igrasObj.GetComponent<IgrasAnimator>().GetCurrentAnimType())
 				{
 					go_skill_selected.SetActive(true);
 					go_skill_selected.transform.position = go.transform.position;
@@ -202,7 +202,7 @@ public class Panel_BibleDetails : Panel_Base
 			go.GetComponent<UISkillItemInBible>().eventClick = delegate(Table_Skill.Data.Values skill) {
 
 				// not playing anywhey
-				if(GlobalDefines.IgrasAnimationType.none == igrasObj.GetComponent<IgrasAnimator>().GetCurrentAnimType())
+				if(GlobalDefines.IgrasAnimationType.idle == igrasObj.GetComponent<IgrasAnimator>().GetCurrentAnimType())
 				{
 					go_skill_selected.SetActive(true);
 					go_skill_selected.transform.position = go.transform.position;
@@ -218,7 +218,7 @@ public class Panel_BibleDetails : Panel_Base
 	void eventClickToPlay(CYVATIX.TBL.Table_Skill.Data.Values skill)
 	{
 		// not playing
-		if(GlobalDefines.IgrasAnimationType.none != igrasObj.GetComponent<IgrasAnimator>().GetCurrentAnimType())
+		if(GlobalDefines.IgrasAnimationType.idle != igrasObj.GetComponent<IgrasAnimator>().GetCurrentAnimType())
 		{
 			return;
 		}

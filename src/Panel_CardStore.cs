@@ -74,7 +74,7 @@ public class Panel_CardStore : Panel_Base {
                                                                         go_preview.GetComponent<Panel_CardDetails_Skill>().is_gacha_card = true;
 
                                                                         // 골드 갱신
-                                                                        GenericSingleton<GamePlayer>.Instance.SetGold(GenericSingleton<GamePlayer>.Instance.GOLD - skill._card_gold);
+                                                                        GenericSingleton<GamePlayer>.Instance.SetGold(GenericSingleton<GamePlayer>.Instance.GOLD - gold);
                                                                         UpdateGoldText();
                                                                     }
                                                                     else
@@ -164,7 +164,7 @@ public class Panel_CardStore : Panel_Base {
 	                            go_preview.GetComponent<Panel_CardDetails_Item>().uiInventoryItem.show_limit = false;
 	                            go_preview.GetComponent<Panel_CardDetails_Item>().is_gacha_card = true;
                                 // 골드 갱신
-                                GenericSingleton<GamePlayer>.Instance.SetGold(GenericSingleton<GamePlayer>.Instance.GOLD - item._card_gold);
+                                GenericSingleton<GamePlayer>.Instance.SetGold(GenericSingleton<GamePlayer>.Instance.GOLD - gold);
                                 UpdateGoldText();
 	                        }
 	                        else

@@ -15,6 +15,17 @@ public static class Play
 
     public static string NewDevice() { return Directory.CreateTempSubdirectory("device").FullName; }
 
+    /// <summary>A device whose guest player has created a character, so a start reaches the lobby.</summary>
+    public static string NewPlayer()
+    {
+        string device = NewDevice();
+        Run(device, "press Panel_Intro.Click_TapToPlay", "press Panel_Login.Click_GuestLogin", "wait 1",
+            "press Panel_SelectCharacter.Click_Character0", "type Panel_SelectCharacter.inputName P" + Guid.NewGuid().ToString("N").Substring(0, 8),
+            "press Panel_SelectCharacter.Click_VerifyName", "press Panel_MessageDialog.Click_OK", "press Panel_SelectCharacter.Click_Complete",
+            "wait 6", "press Panel_MessageDialog.Click_OK", "wait 1");
+        return device;
+    }
+
     public static string Run(string device, params string[] commands) { return Run(device, null, commands); }
 
     public static string Run(string device, IDictionary<string, string> env, params string[] commands)

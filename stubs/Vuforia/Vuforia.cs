@@ -1,5 +1,5 @@
 // Stand-in for Vuforia, the AR camera (a device): it starts at once, and sees the printed card that
-// the console holds up (`card <type> <key>`) until it is taken away (`card off`). A printed card is
+// the console holds up (`card <type> <key>`) until it is taken away (`card off`), across scenes. A printed card is
 // an image target: a trackable carrying the game's ImgTargetInfo with that card's type and key.
 using System;
 using System.Collections.Generic;
@@ -51,29 +51,36 @@ namespace Vuforia
     {
         public IEnumerable<TrackableBehaviour> GetActiveTrackableBehaviours()
         {
-            return ARCamera.held ? new[] { ARCamera.held } : new TrackableBehaviour[0];
+            TrackableBehaviour seen = ARCamera.Seen();
+            return seen ? new[] { seen } : new TrackableBehaviour[0];
         }
     }
 
-    /// <summary>What the camera sees: the console holds a printed card up to it.</summary>
+    /// <summary>What the camera sees: the console holds a printed card up to it. The card is the loaded
+    /// scene's image target of that type and key, made when the scene has none.</summary>
     internal static class ARCamera
     {
-        internal static TrackableBehaviour held;
+        static string heldType;
+        static int heldKey;
+        static TrackableBehaviour held;
 
-        internal static void ShowCard(string type, int key)
+        internal static void ShowCard(string type, int key) { heldType = type; heldKey = key; held = null; }
+
+        internal static void HideCard() { heldType = null; held = null; }
+
+        internal static TrackableBehaviour Seen()
         {
-            held = global::UnityEngine.Object.FindObjectsOfType<TrackableBehaviour>(true).FirstOrDefault(t => Is(t, type, key));
-            if (held) return;
-            var go = new GameObject(type + "_" + key);
-            global::UnityEngine.Object.DontDestroyOnLoad(go);
+            if (heldType == null || held) return held;
+            held = global::UnityEngine.Object.FindObjectsOfType<TrackableBehaviour>(true).FirstOrDefault(t => Is(t, heldType, heldKey));
+            if (held) return held;
+            var go = new GameObject(heldType + "_" + heldKey);
             held = go.AddComponent<TrackableBehaviour>();
             Type info = Engine.GameTypes.First(t => t.Name == "ImgTargetInfo");
             Component c = go.AddComponent(info);
-            info.GetField("_cardType", Flags).SetValue(c, Enum.Parse(info.GetField("_cardType", Flags).FieldType, type));
-            info.GetField("_tableKey", Flags).SetValue(c, key);
+            info.GetField("_cardType", Flags).SetValue(c, Enum.Parse(info.GetField("_cardType", Flags).FieldType, heldType));
+            info.GetField("_tableKey", Flags).SetValue(c, heldKey);
+            return held;
         }
-
-        internal static void HideCard() { held = null; }
 
         const System.Reflection.BindingFlags Flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
 

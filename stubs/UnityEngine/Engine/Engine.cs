@@ -283,12 +283,18 @@ namespace UnityEngine
                 && !typeof(Delegate).IsAssignableFrom(f.FieldType);
         }
 
-        /// <summary>Creates a component as the engine does, also for a script without a parameterless constructor.</summary>
+        /// <summary>Creates a component as the engine does, also for a script without a parameterless constructor
+        /// (then the engine's own base classes are still initialised).</summary>
         internal static Component New(Type type)
         {
-            return (Component)(type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-                ? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type));
+            if (Ctor(type) != null) return (Component)Activator.CreateInstance(type, true);
+            object c = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+            Type t = type.BaseType;
+            while (Ctor(t) == null) t = t.BaseType;
+            Ctor(t).Invoke(c, null);
+            return (Component)c;
         }
+        static ConstructorInfo Ctor(Type t) { return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null); }
 
         // ---- placeholders ----
         internal static GameObject Prefab(string name, Type component)
