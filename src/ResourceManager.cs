@@ -22,7 +22,11 @@ public class ResourceManager : MonoBehaviour
 
     public GameObject LoadIgras(string modelName, Transform parent, bool flagA = false, bool flagB = false, bool flagC = false, ePlayerType playerType = ePlayerType._1)
     {
-        return LoadModel("Models/Igras/", modelName, parent);
+        // A model carries its animator (a summoner's also its weapon), which the fighters look for
+        // from their own object; asking the model for it here gives the placeholder model its own.
+        GameObject model = LoadModel("Models/Igras/", modelName, parent);
+        if (model != null) model.GetComponent<IgrasAnimator>();
+        return model;
     }
 
     public GameObject LoadIgrasBySkillKey(int skillKey, Transform parent, bool flagA = false, bool flagB = false)
@@ -54,7 +58,9 @@ public class ResourceManager : MonoBehaviour
     public GameObject LoadSummoner(int summonerKey, Transform parent, bool flagA = false, bool flagB = false)
     {
         Table_Summoner.Data.Values row = Table_Summoner.Data.GetItem(summonerKey);
-        return row == null ? null : LoadModel("Models/Summoner/", row._model, parent);
+        GameObject model = row == null ? null : LoadModel("Models/Summoner/", row._model, parent);
+        if (model != null) { model.GetComponent<SummonerAnimator>(); model.GetComponent<SummonerWeapon>(); }
+        return model;
     }
 
     public GameObject LoadWeapon(string weaponName, Transform parent, bool flagA = false, bool flagB = false)

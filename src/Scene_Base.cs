@@ -20,7 +20,7 @@ public class Scene_Base : Panel_Base, Listener
 		return NGUITools.AddChild(gameObject, PrefabLoader.GetPrefab(prefabName));
 	}
 
-	public void OnEvent(Msg.Base msg)
+	public virtual void OnEvent(Msg.Base msg)
 	{
 		if (msg.Type == eType.GotoLoading)
 			ShowMessage(((Msg.GotoLoading)msg).pMessage, Panel_MessageDialog.MessageType.OK, () => Application.LoadLevel("Scene_Loading"));

@@ -16,10 +16,10 @@ public static class Play
     public static string NewDevice() { return Directory.CreateTempSubdirectory("device").FullName; }
 
     /// <summary>A device whose guest player has created a character, so a start reaches the lobby.</summary>
-    public static string NewPlayer()
+    public static string NewPlayer(IDictionary<string, string> env = null)
     {
         string device = NewDevice();
-        Run(device, "press Panel_Intro.Click_TapToPlay", "press Panel_Login.Click_GuestLogin", "wait 1",
+        Run(device, env, "press Panel_Intro.Click_TapToPlay", "press Panel_Login.Click_GuestLogin", "wait 1",
             "press Panel_SelectCharacter.Click_Character0", "type Panel_SelectCharacter.inputName P" + Guid.NewGuid().ToString("N").Substring(0, 8),
             "press Panel_SelectCharacter.Click_VerifyName", "press Panel_MessageDialog.Click_OK", "press Panel_SelectCharacter.Click_Complete",
             "wait 6", "press Panel_MessageDialog.Click_OK", "wait 1");
@@ -28,7 +28,10 @@ public static class Play
 
     public static string Run(string device, params string[] commands) { return Run(device, null, commands); }
 
-    public static string Run(string device, IDictionary<string, string> env, params string[] commands)
+    public static string Run(string device, IDictionary<string, string> env, params string[] commands) { return Run(device, env, (object[])commands); }
+
+    /// <summary>Steps are commands, or actions run once every command before them has been carried out.</summary>
+    public static string Run(string device, IDictionary<string, string> env, params object[] steps)
     {
         var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))
         {
@@ -40,16 +43,29 @@ public static class Play
         using (Process p = Process.Start(psi))
         {
             var log = p.StandardError.ReadToEndAsync();
-            p.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
+            var screen = new System.Text.StringBuilder();
+            foreach (object step in steps)
+            {
+                if (step is Action action)
+                {
+                    p.StandardInput.WriteLine("sync");
+                    p.StandardInput.Flush();
+                    for (string line = p.StandardOutput.ReadLine(); line != null && line != "unknown command: sync"; line = p.StandardOutput.ReadLine())
+                        screen.AppendLine(line);
+                    action();
+                }
+                else p.StandardInput.WriteLine(step);
+            }
+            p.StandardInput.Write("quit\n");
             p.StandardInput.Close();
-            string screen = p.StandardOutput.ReadToEnd();
+            screen.Append(p.StandardOutput.ReadToEnd());
             p.WaitForExit();
             File.WriteAllText(Path.Combine(device, "last-log.txt"), log.Result);
-            return screen;
+            return screen.ToString();
         }
     }
 
-    static int FreePort()
+    public static int FreePort()
     {
         var l = new TcpListener(IPAddress.Loopback, 0);
         l.Start();

@@ -29,8 +29,12 @@ public class UIWidget : UIRect
     public int depth { get; set; }
     public override float alpha { get { return color.a; } set { Color c = color; c.a = value; color = c; } }
 
-    /// <summary>What a drawn (enabled) widget shows.</summary>
-    internal string Shown(string s) { return enabled && !string.IsNullOrEmpty(s) ? s : null; }
+    /// <summary>What a drawn (enabled) widget shows, with its tint when not white.</summary>
+    internal string Shown(string s)
+    {
+        if (!enabled || string.IsNullOrEmpty(s)) return null;
+        return color.r < 1f || color.g < 1f || color.b < 1f ? s + System.FormattableString.Invariant($" tint:{color.r:0.##},{color.g:0.##},{color.b:0.##}") : s;
+    }
 }
 
 public class UILabel : UIWidget
@@ -54,7 +58,7 @@ public class UISprite : UIBasicSprite
     /// <summary>Sizes the sprite to its pixels in the atlas; the atlas art is not here, so the size stays.</summary>
     public void MakePixelPerfect() { }
 
-    internal override string Look() { return string.IsNullOrEmpty(spriteName) ? null : Shown("sprite:" + spriteName); }
+    internal override string Look() { return Shown("sprite:" + (string.IsNullOrEmpty(spriteName) ? "none" : spriteName)); }
 }
 
 public class UITexture : UIBasicSprite

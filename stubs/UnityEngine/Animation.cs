@@ -109,6 +109,8 @@ namespace UnityEngine
 
         public void Stop() { playing = false; }
 
+        internal override string Look() { return stateName == null ? null : "anim:" + stateName.Substring("Base Layer.".Length); }
+
         void Update()
         {
             if (clip == null || !playing) return;
