@@ -183,6 +183,10 @@ public class BattleState_Battle : FSMState<GlobalDefines.eFSM_Battle_State>
             Table_Skill.Data.Values selfSkill = self.GetSkillTableInfoInCurRound();
             Table_Skill.Data.Values enemySkill = enemy.GetSkillTableInfoInCurRound();
 
+            _attackedCount[(int)iter] = 0;
+            _attackCount[(int)iter] = self.GetAttackCountInCurRound();
+            _calculatedDamage[(int)iter] = 0;
+
             if (selfSkill._attType == Table_Enum.eAttType._Charge)
             {
                 if (enemySkill._attType == Table_Enum.eAttType._Evasion
@@ -219,10 +223,6 @@ public class BattleState_Battle : FSMState<GlobalDefines.eFSM_Battle_State>
                     continue;
                 }
             }
-
-            _attackedCount[(int)iter] = 0;
-            _attackCount[(int)iter] = self.GetAttackCountInCurRound();
-            _calculatedDamage[(int)iter] = 0;
 
             _damage[(int)iter] = self.GetStatus(GlobalDefines.eStatusType.Att) - enemy.GetStatus(GlobalDefines.eStatusType.Def);
             if (self.IsDoubleDamage)

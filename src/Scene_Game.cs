@@ -1,7 +1,8 @@
 /*
  * The battle scene: the battle root (maps, summoners, fighters, projectiles) with the camera that
- * looks at it, and the battle manager, which starts with the card registration. The panels the
- * battle states name in Show_Panel are opened when first shown, then hidden and shown again. At the
+ * looks at it, the HUD's camera, and the battle manager, which starts with the card registration. The panels the
+ * battle states name in Show_Panel are opened when first shown (the HUD with its HP bars), then
+ * hidden and shown again. At the
  * end the result panel shows both fighters, and a single battle's result goes to the server.
  */
 using System;
@@ -26,6 +27,10 @@ public class Scene_Game : Scene_Base
 		eye.transform.position = new Vector3(0, 6, -9);
 		eye.transform.LookAt(Vector3.zero);
 		eye.AddComponent<Camera>();
+		GameObject hud = new GameObject("UICamera");
+		hud.transform.parent = transform;
+		hud.AddComponent<Camera>();
+		hud.AddComponent<UICamera>();
 
 		BattleManager.Instance.Init(battle);
 		BattleManager.Instance.SetSingleBattleInfo(GamePlayer.Instance.single_battle_info);
@@ -40,7 +45,11 @@ public class Scene_Game : Scene_Base
 			Msg.Show_Panel show = (Msg.Show_Panel)msg;
 			GameObject panel;
 			if (panels.TryGetValue(show.pPanelName, out panel)) panel.SetActive(show.pShow);
-			else if (show.pShow) panels[show.pPanelName] = Open(show.pPanelName);
+			else if (show.pShow)
+			{
+				panels[show.pPanelName] = panel = Open(show.pPanelName);
+				if (show.pPanelName == nameof(Panel_Hud)) NGUITools.AddChild(panel, PrefabLoader.GetPrefab(nameof(Panel_Hud_HpController)));
+			}
 		}
 		else if (msg.Type == eType.ShowBattleResult)
 		{

@@ -48,7 +48,7 @@ public class UIToggle : UIWidgetContainer
 
 public class UIProgressBar : UIWidgetContainer
 {
-    float _value;
+    float _value = 1f;
     public float value { get { return _value; } set { _value = Mathf.Clamp01(value); } }
     internal override string Look() { return "bar:" + _value.ToString("0.00", CultureInfo.InvariantCulture); }
 }

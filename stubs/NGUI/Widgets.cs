@@ -6,11 +6,21 @@ public abstract class UIRect : MonoBehaviour
 {
     public virtual float alpha { get; set; } = 1f;
 
-    /// <summary>The nearest rect above this one.</summary>
+    UIRect frame;
+
+    /// <summary>The nearest rect above this one. A widget standing for scene content we lack (a
+    /// placeholder) stood in a frame of its own there, made when first asked for.</summary>
     public UIRect parent
     {
         get
         {
+            if (frame) return frame;
+            if (gameObject.placeholder)
+            {
+                GameObject go = UnityEngine.Engine.Placeholder(name + "_frame", transform.parent);
+                transform.SetParent(go.transform, false);
+                return frame = go.AddComponent<UIWidget>();
+            }
             for (Transform t = transform.parent; t != null; t = t.parent)
             {
                 UIRect r = t.GetComponent<UIRect>();

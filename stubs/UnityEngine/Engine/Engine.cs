@@ -257,18 +257,28 @@ namespace UnityEngine
                 else if (v is Array a && !stub)
                 {
                     var n = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
-                    for (int i = 0; i < a.Length; i++) { object e = a.GetValue(i); n.SetValue(e is Object eo && map.TryGetValue(eo, out var me) ? me : e, i); }
+                    for (int i = 0; i < a.Length; i++) n.SetValue(Remap(a.GetValue(i), map), i);
                     v = n;
                 }
                 else if (v is IList list && f.FieldType.IsGenericType && !stub)
                 {
                     var n = (IList)Activator.CreateInstance(f.FieldType);
-                    foreach (object e in list) n.Add(e is Object eo && map.TryGetValue(eo, out var me) ? me : e);
+                    foreach (object e in list) n.Add(Remap(e, map));
                     v = n;
                 }
                 else if (stub && v != null && !(v is string) && !f.FieldType.IsValueType) continue;
+                else if (!stub) v = Remap(v, map);
                 f.SetValue(dst, v);
             }
+        }
+        // A reference into the copied tree goes to the copy; a serialized plain class is copied, its fields remapped.
+        static object Remap(object v, Dictionary<Object, Object> map)
+        {
+            if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
+            if (v == null || v is string || v is Delegate || v is IEnumerable || !v.GetType().IsClass || !v.GetType().IsSerializable) return v;
+            object copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(v.GetType());
+            foreach (var f in Fields(v.GetType(), typeof(object)).Where(Serialized)) f.SetValue(copy, Remap(f.GetValue(v), map));
+            return copy;
         }
         static IEnumerable<FieldInfo> Fields(Type type, Type stop)
         {
@@ -315,9 +325,17 @@ namespace UnityEngine
             foreach (var f in Fields(c.GetType(), typeof(MonoBehaviour)).Where(Serialized))
             {
                 if (f.GetValue(c) != null) continue;
-                object v = Make(f.FieldType, f.Name, c.transform);
+                object v = (object)Above(f.FieldType, c.transform) ?? Make(f.FieldType, f.Name, c.transform);
                 if (v != null) f.SetValue(c, v);
             }
+        }
+        // A game component that an object above already carries is the one the scene referred to.
+        static Component Above(Type type, Transform t)
+        {
+            if (!typeof(Component).IsAssignableFrom(type) || type.Assembly == typeof(Engine).Assembly) return null;
+            for (t = t.parent; t != null; t = t.parent)
+                foreach (var c in t.gameObject.components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
+            return null;
         }
         static object Make(Type type, string name, Transform parent)
         {
@@ -342,7 +360,15 @@ namespace UnityEngine
                 return a;
             }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
-            if (type.IsClass && !type.IsAbstract && type.IsSerializable && type.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(type);
+            if (type.IsClass && !type.IsAbstract && type.IsSerializable && type.GetConstructor(Type.EmptyTypes) != null)
+            {
+                // A serialized plain class: its own fields are filled too, under a placeholder named after it.
+                object o = Activator.CreateInstance(type);
+                Transform under = null;
+                foreach (var f in Fields(type, typeof(object)).Where(Serialized))
+                    if (f.GetValue(o) == null) f.SetValue(o, Make(f.FieldType, f.Name, under = under ?? Placeholder(name, parent).transform));
+                return o;
+            }
             return null;
         }
     }
