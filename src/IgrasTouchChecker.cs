@@ -43,7 +43,6 @@ public class IgrasTouchChecker : MonoBehaviour, EventSystem.Listener
                     var screenPos = (Vector3)Input.GetTouch(i).position;
                     var Mask = 1 << LayerMask.NameToLayer("Default");
                     RaycastHit hit;
-                    Debug.Log("TMPTAP " + screenPos + " " + Physics.Raycast(Camera.main.ScreenPointToRay(screenPos), out hit, 500.0f, Mask) + " " + (hit.collider ? hit.collider.name + " " + hit.collider.transform.position : ""));
                     if (Physics.Raycast(Camera.main.ScreenPointToRay(screenPos), out hit, 500.0f, Mask) == true)
                     {
                         var me = hit.collider.GetComponent<Igras>();

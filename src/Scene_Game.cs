@@ -1,9 +1,9 @@
 /*
  * The battle scene: the battle root (maps, summoners, fighters, projectiles) with the camera that
- * looks at it, the HUD's camera, and the battle manager, which starts with the card registration. The panels the
- * battle states name in Show_Panel are opened when first shown (the HUD with its HP bars), then
- * hidden and shown again. At the
- * end the result panel shows both fighters, and a single battle's result goes to the server.
+ * looks at it, the HUD's camera, and the battle manager, which starts with the card registration.
+ * The panels the battle states name in Show_Panel are opened when first shown (the HUD with its HP
+ * bars), then hidden and shown again. At the end the result panel shows both fighters, and a
+ * single battle's result goes to the server.
  */
 using System;
 using System.Collections.Generic;

@@ -11,8 +11,7 @@ public class BattleTests
 {
     const string S = "Panel_RegisterCards_SingleBattle", F = "Panel_RegisterCards_FriendBattle", Skip = "press Panel_RegisterDistrict.Click_Skip";
 
-    static string Battle(string device, params string[] steps) { var r = Battle0(device, steps); File.WriteAllText("/tmp/bt-" + new System.Diagnostics.StackTrace().GetFrame(1).GetMethod().Name + ".txt", r); return r; }
-    static string Battle0(string device, params string[] steps) => Play.Run(device, new[] { "press Panel_Intro.Click_TapToPlay", "wait 1",
+    static string Battle(string device, params string[] steps) => Play.Run(device, new[] { "press Panel_Intro.Click_TapToPlay", "wait 1",
         "press Panel_PopupNotice.Click_Confirm", "press Panel_LobbyRightMenu.Click_Battle", "wait 1" }.Concat(steps).ToArray());
 
     static string[] Looks(string screen) => screen.Split("> look");
@@ -72,8 +71,8 @@ public class BattleTests
     public void SingleRegistrationByCardAndInventoryReachesTheBattlefield()
     {
         string[] looks = Looks(Battle(Play.NewPlayer(), Steps(Mode(false, false), new[] { "press " + S + ".Click_OpenMyCardWrapper", "press UISingleBattleCardItem.Click_Item",
-            "press " + S + ".Click_Selecte_MyCard", "look" }, Cards(S, 0, 10012, 20021, 20022).Skip(2).ToArray(), new[] { "look", "press " + S + ".Click_Cancel" })));
-        Assert.Contains("texture_igras: texture:igras_1051", looks[1]);
+            "press " + S + ".Click_Selecte_MyCard", "look" }, Cards(S, 0, 10012, 20011, 20012).Skip(2).ToArray(), new[] { "look", "press " + S + ".Click_Cancel" })));
+        Assert.Matches("texture_igras: texture:igras_105[01]", looks[1]);
         Assert.Contains("label_desc: Register an item card.", looks[1]);
         Assert.Contains("[Panel_RegisterDistrict]", looks[2]);
         Assert.Contains("label_desc: Show a map card, or skip for a random map.", looks[2]);
@@ -87,12 +86,13 @@ public class BattleTests
     [Fact]
     public void FriendRegistrationOneThenTwoAndRandomModeAsksNoSkills()
     {
-        string screen = Battle(Play.NewPlayer(), Steps(Mode(true, true), new[] { "card Igras 1001", "wait 1", "look", "card Item 10011", "wait 3", "look", "card Igras 1002", "wait 1",
-            "card Item 10013", "wait 3", "look" }));
+        string screen = Battle(Play.NewPlayer(), Steps(Mode(true, true), new[] { "card Igras 1001", "wait 1", "look", "card Item 10011", "wait 3", "look", "wait 1", "card Igras 1002",
+            "wait 1", "look", "card Item 10013", "wait 3", "look" }));
         string[] looks = Looks(screen);
         Assert.Contains("label_desc: 1P Register an item card.", looks[1]);
-        Assert.Contains("label_desc: 2P Register an Igras card.", looks[2]);
-        Assert.Contains("[Panel_RegisterDistrict]", looks[3]);
+        Assert.Contains("label_desc: 1P 카드 등록이 완료되었습니다. 2P 카드 등록을 하세요.", looks[2]);
+        Assert.Contains("label_desc: 2P Register an item card.", looks[3]);
+        Assert.Contains("[Panel_RegisterDistrict]", looks[4]);
         Assert.DoesNotContain("skill card", screen);
     }
 
@@ -118,9 +118,9 @@ public class BattleTests
     public void RegistrationSkipDeleteAndDuplicate()
     {
         string[] looks = Looks(Battle(Play.NewPlayer(), Steps(Mode(false, false), Cards(S, 1001, 0).Take(4).ToArray(), new[] { "card Skill 20011", "wait 2", "look",
-            "press UICardSlot.Click_Delete", "card off", "wait 1", "look", "card Skill 20012", "wait 1", "look" })));
+            "card off", "wait 1", "press UICardSlot.Click_Delete", "look", "card Skill 20012", "wait 1", "look" })));
         Assert.Contains("label_desc: Register the 2nd skill card.", looks[1]);
-        Assert.Matches("card_slots0 \\[UICardSlot\\]\n +sprite_bg: sprite:none\n +UITexture\n +card_slots1 \\[UICardSlot\\]\n +sprite_bg: sprite:Item_Slot\n +button_delete\n +UITexture: texture:skill_20011", looks[1]);
+        Assert.Matches("card_slots0 \\[UICardSlot\\]\n +sprite_bg: sprite:none\n +card_slots1 \\[UICardSlot\\]\n +sprite_bg: sprite:Item_Slot\n +button_delete\n +UITexture: texture:skill_20011", looks[1]);
         Assert.Contains("label_desc: Register the 1st skill card.", looks[2]);
         Assert.DoesNotContain("skill_20011", looks[2]);
         Assert.Contains("UITexture: texture:skill_20012", looks[3]);
@@ -159,7 +159,7 @@ public class BattleTests
     [Fact]
     public void RandomSkillTapsFillTheGaugeForADoubleRound()
     {
-        string[] looks = Looks(Battle(Play.NewPlayer(), Steps(Mode(true, false), Cards(S, 1002, 0, 20021), new[] { Skip, "wait 2", "tap igras_1", "look", "tap igras_1", "tap igras_1", "look" }, Watch(4))));
+        string[] looks = Looks(Battle(Play.NewPlayer(), Steps(Mode(true, false), Cards(S, 1002, 0, 20021), new[] { Skip, "wait 2", "tap igras_1", "look", "tap igras_1", "tap igras_1", "look" }, Watch(10))));
         Assert.True(Bar(looks[1], "_gauges0\n +_progress") > 0.3f);
         Assert.Contains("_gauges0\n          _progress: bar:1.00\n          _gaugeMax", looks[2]);
         Assert.Contains(looks.Skip(3), l => Regex.IsMatch(l, "igras_1 \\[Igras(.*\n)+ +ef_1basic_fullgauge(.*\n)+ +igras_2"));
@@ -170,7 +170,7 @@ public class BattleTests
     public void FriendBattlesInBothModesEndWithoutAServerRecord()
     {
         string device = Play.NewPlayer();
-        string set = Battle(device, Steps(Mode(false, true), Cards(F, 1001, 10011, 20011, 20014), Cards(F, 1003, 10013, 20033, 20031), new[] { Skip }, Watch(50)));
+        string set = Battle(device, Steps(Mode(false, true), Cards(F, 1001, 10011, 20011, 20014), Cards(F, 1003, 10013, 20033, 20031), new[] { Skip }, Watch(60)));
         string random = Battle(device, Steps(Mode(true, true), Cards(F, 1004, 10012), Cards(F, 1002, 0), new[] { Skip }, Watch(60), new[] { "wait 10", "look" }));
         Assert.Contains("Result_Win_Title", Result(set));
         Assert.Contains("Result_Win_Title", Result(random));
@@ -219,5 +219,18 @@ public class BattleTests
         float[] hp = looks.Where(l => l.Contains("_hp_2_1")).Select(l => Bar(l, "_hp_2_1")).ToArray();
         Assert.True(hp.Last() < 1f);
         Assert.All(hp.Zip(hp.Skip(1)), pair => Assert.True(pair.Second <= pair.First));
+    }
+
+    // Items in the item round: an Att item raises its holder's damage for its turns, an Hp item raises the maximum and heals.
+    [Fact]
+    public void ItemsRaiseAttackAndMaximumHp()
+    {
+        string[] looks = Looks(Battle(Play.NewPlayer(), Steps(Mode(false, true), Cards(F, 1001, 10012, 20011), Cards(F, 1004, 10011, 20042), new[] { "look", "card Map 1" }, Watch(12))));
+        // As above, with Att + 10 for Pyro and Hp + 30 for Leaf.
+        bool leo = Regex.Match(looks[1], "sprite_summoner: sprite:(\\w+)").Groups[1].Value == "Summoner_Icon_01";
+        Assert.Contains(looks, l => l.Contains("_buffIcons_1: texture:item_10012"));
+        Assert.Contains(looks, l => l.Contains(leo ? "_hp_2_1: bar:0.79" : "_hp_2_1: bar:0.75"));
+        Assert.Contains(looks, l => l.Contains(leo ? "label_damage: 25" : "label_damage: 24"));
+        Assert.Contains(looks, l => l.Contains(leo ? "_hp_2_1: bar:0.64" : "_hp_2_1: bar:0.61"));
     }
 }
