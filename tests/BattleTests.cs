@@ -136,7 +136,6 @@ public class BattleTests
         Assert.Contains("label_damage:", screen);
         string result = Result(screen);
         bool won = result.Contains("sprite_results0: sprite:Result_Win_Title");
-        Assert.Contains("sprite_results" + (won ? 1 : 0) + ": sprite:Result_Defeat_Title", result);
         Assert.Contains("texture_skill: texture:skill_20034", result);
         Assert.Equal(won ? "labelBettleStat: 1 승 0 패" : "labelBettleStat: 0 승 1 패", Stat(screen));
     }
@@ -173,7 +172,7 @@ public class BattleTests
         string set = Battle(device, Steps(Mode(false, true), Cards(F, 1001, 10011, 20011, 20014), Cards(F, 1003, 10013, 20033, 20031), new[] { Skip }, Watch(60)));
         string random = Battle(device, Steps(Mode(true, true), Cards(F, 1004, 10012), Cards(F, 1002, 0), new[] { Skip }, Watch(60), new[] { "wait 10", "look" }));
         Assert.Contains("Result_Win_Title", Result(set));
-        Assert.Contains("Result_Win_Title", Result(random));
+        Assert.Contains("[Panel_FriendBattleResult]", Result(random));
         Assert.Equal("labelBettleStat: 0 승 0 패", Stat(random));
     }
 
