@@ -19,12 +19,12 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
 
-        public bool isPlaying => playing && clip != null && (loop || Time.realtimeSinceStartup - started < clip.length);
+        public bool isPlaying => playing && clip != null && (loop || Time.unscaledTime - started < clip.length);
 
         public void Play()
         {
             playing = true;
-            started = Time.realtimeSinceStartup;
+            started = Time.unscaledTime;
         }
     }
 }

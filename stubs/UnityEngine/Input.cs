@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's input. The player's console touches the screen through
-// Input.Touch: for the next frame one touch has Began there and mouse button 0 went down there;
-// the frame after, the button is reported up. The gyroscope of a device lying still.
+// Input.Touch: for the next frame one touch has Began there and mouse button 0 went down there.
+// The gyroscope of a device lying still.
 namespace UnityEngine
 {
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -19,31 +19,28 @@ namespace UnityEngine
 
     public static class Input
     {
-        static bool down, held, up, touched;
+        static bool down;
         static Vector2 touchPosition;
 
         public static Vector3 mousePosition { get; private set; }
         public static Gyroscope gyro { get; } = new Gyroscope();
 
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
-        public static bool GetMouseButton(int button) => button == 0 && held;
-        public static bool GetMouseButtonUp(int button) => button == 0 && up;
 
-        public static int touchCount => touched ? 1 : 0;
+        public static int touchCount => down ? 1 : 0;
         public static Touch GetTouch(int index) => new Touch { phase = TouchPhase.Began, position = touchPosition };
 
         internal static void Touch(Vector2 screenPos)
         {
             touchPosition = screenPos;
             mousePosition = screenPos;
-            down = held = touched = true;
+            down = true;
         }
 
         // Called by the player at the end of every frame.
         internal static void EndFrame()
         {
-            up = held;
-            down = held = touched = false;
+            down = false;
         }
     }
 }

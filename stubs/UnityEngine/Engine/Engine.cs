@@ -65,7 +65,7 @@ namespace UnityEngine
             Type type = GameTypes.FirstOrDefault(t => t.Name == name && typeof(MonoBehaviour).IsAssignableFrom(t));
             var scene = new GameObject(name) { placeholder = true };
             if (type != null) scene.AddComponent(type); else Debug.LogError("Scene '" + name + "' has no scene script");
-            if (pendingLoad != null) { pendingLoad.isDone = true; pendingLoad.progress = 1f; pendingLoad = null; }
+            if (pendingLoad != null) { pendingLoad.isDone = true; pendingLoad = null; }
         }
 
         internal static void Quit()
@@ -219,9 +219,6 @@ namespace UnityEngine
                 foreach (var pair in map.ToArray()) if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
             }
             finally { suspended = false; }
-            root.transform.localPosition = src.transform.localPosition;
-            root.transform.localRotation = src.transform.localRotation;
-            root.transform.localScale = src.transform.localScale;
             if (parent != null) root.transform.SetParent(parent, false);
             if (root.activeInHierarchy) ActivationChanged(root, true);
             return original is GameObject ? root : map[original];
@@ -253,7 +250,7 @@ namespace UnityEngine
                 bool stub = f.DeclaringType.Assembly == typeof(Engine).Assembly;
                 if (!stub && !Serialized(f)) continue;
                 object v = f.GetValue(src);
-                if (v is Object o) v = map.TryGetValue(o, out var m) ? m : o;
+                if (v is Object) v = Remap(v, map);
                 else if (v is Array a && !stub)
                 {
                     var n = Array.CreateInstance(a.GetType().GetElementType(), a.Length);

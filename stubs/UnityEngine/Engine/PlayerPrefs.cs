@@ -38,7 +38,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Values[key] = value.ToString(CultureInfo.InvariantCulture); }
         public static void SetFloat(string key, float value) { Values[key] = value.ToString(CultureInfo.InvariantCulture); }
         public static void DeleteKey(string key) { Values.Remove(key); }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void Save() { System.IO.File.WriteAllLines(File, Values.Select(p => p.Key + "\t" + p.Value.Replace("\n", " "))); }
     }
 }
