@@ -37,14 +37,10 @@ public class AppDataManager
 {
     public static readonly AppDataManager Instance = new AppDataManager();
 
-    /// <summary>The shipped version text, or GameOption.appversion when there is none.</summary>
+    /// <summary>The version Panel_AppVersion read from the shipped version text.</summary>
     public string GetCurAppVerCode
     {
-        get
-        {
-            TextAsset version = Resources.Load<TextAsset>("version");
-            return version != null ? version.text.Trim() : string.Join(".", GameOption.appversion);
-        }
+        get { return string.Join(".", GameOption.appversion); }
     }
 
     /// <summary>There is no advertising id on this platform.</summary>

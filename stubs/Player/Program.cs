@@ -95,7 +95,7 @@ namespace Player
 
         static void Tap(string name)
         {
-            GameObject go = Engine.objects.FirstOrDefault(g => g && g.name == name && g.activeInHierarchy);
+            GameObject go = GameObject.Find(name);
             if (go == null) throw new Exception("no " + name + " on the screen");
             Vector3 p = Camera.main.WorldToScreenPoint(go.transform.position);
             UnityEngine.Input.Touch(new Vector2(p.x, p.y));
