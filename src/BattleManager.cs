@@ -430,6 +430,8 @@ public class BattleManager : Singleton<BattleManager>, EventSystem.Listener {
         {
             map_battle_map[model].SetActive(true);
         }
+
+        map_battle_map[1].SetActive(false);
     }
 
 

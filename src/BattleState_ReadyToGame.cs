@@ -7,9 +7,9 @@ public class BattleState_ReadyToGame : FSMState<GlobalDefines.eFSM_Battle_State>
     {
         base.Enter(param1, param2, param3);
 
-        EventSystem.Handler.Broadcast(new EventSystem.Msg.Show_Panel(true, nameof(Panel_Hud), true));
-        EventSystem.Handler.Broadcast(new EventSystem.Msg.Show_Panel(false, nameof(Panel_RegisterCards_FriendBattle), true));
-        EventSystem.Handler.Broadcast(new EventSystem.Msg.Show_Panel(false, nameof(Panel_RegisterCards_SingleBattle), true));
-        EventSystem.Handler.Broadcast(new EventSystem.Msg.Show_Panel(false, nameof(Panel_RegisterDistrict), true));
+        EventSystem.Handler.Broadcast(new EventSystem.Msg.Show_Panel(true, "Panel_Hud", true));
+        EventSystem.Handler.Broadcast(new EventSystem.Msg.Show_Panel(false, "Panel_RegisterCards_FriendBattle", true));
+        EventSystem.Handler.Broadcast(new EventSystem.Msg.Show_Panel(false, "Panel_RegisterCards_SingleBattle", true));
+        EventSystem.Handler.Broadcast(new EventSystem.Msg.Show_Panel(false, "Panel_RegisterDistrict", true));
     }
 }

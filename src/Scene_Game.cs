@@ -1,14 +1,18 @@
 /*
  * The battle scene: the battle root (maps, summoners, fighters, projectiles) with the camera that
- * looks at it, the HUD's camera, and the battle manager, which starts with the card registration.
+ * looks at it, the HUD's camera, the image targets of every card of the tables, and the battle's
+ * managers (the battle manager, which starts with the card registration and adds the effect pool,
+ * and the summon director).
  * The panels the battle states name in Show_Panel are opened when first shown (the HUD with its HP
  * bars), then hidden and shown again. At the end the result panel shows both fighters, and a
- * single battle's result goes to the server.
+ * single battle's result goes to the server: a win where the result panel shows one (the higher
+ * Hp, unless both are knocked out).
  */
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using EventSystem;
+using GlobalDefines;
 
 public class Scene_Game : Scene_Base
 {
@@ -31,7 +35,12 @@ public class Scene_Game : Scene_Base
 		hud.transform.parent = transform;
 		hud.AddComponent<Camera>();
 		hud.AddComponent<UICamera>();
+		foreach (eImageTargetType cardType in new[] { eImageTargetType.Igras, eImageTargetType.Skill, eImageTargetType.Item, eImageTargetType.Map })
+			ImgTargets(cardType);
 
+		GameObject managers = new GameObject("BattleManager");
+		managers.AddComponent<BattleManager>();
+		managers.AddComponent<SummonDirector>();
 		BattleManager.Instance.Init(battle);
 		BattleManager.Instance.SetSingleBattleInfo(GamePlayer.Instance.single_battle_info);
 		BattleManager.Instance.RegisterCard();
@@ -48,7 +57,7 @@ public class Scene_Game : Scene_Base
 			else if (show.pShow)
 			{
 				panels[show.pPanelName] = panel = Open(show.pPanelName);
-				if (show.pPanelName == nameof(Panel_Hud)) NGUITools.AddChild(panel, PrefabLoader.GetPrefab(nameof(Panel_Hud_HpController)));
+				if (show.pPanelName == "Panel_Hud") NGUITools.AddChild(panel, PrefabLoader.GetPrefab("Panel_Hud_HpController"));
 			}
 		}
 		else if (msg.Type == eType.ShowBattleResult)
@@ -56,7 +65,7 @@ public class Scene_Game : Scene_Base
 			Msg.ShowBattleResult result = (Msg.ShowBattleResult)msg;
 			Open("Panel_FriendBattleResult").GetComponent<Panel_FriendBattleResult>().SetPlayer(result.pIgras1, result.pIgras2);
 			if (result.pBattleType == GlobalDefines.eBattleType.Single)
-				WebAgent.Instance.UpdateSingleGameResult(GamePlayer.Instance.SID, result.pIgras1.Hp > result.pIgras2.Hp, BattleManager.Instance.single_battle_reward, r =>
+				WebAgent.Instance.UpdateSingleGameResult(GamePlayer.Instance.SID, result.pIgras1.Hp > result.pIgras2.Hp && result.pIgras1.Hp > 0, BattleManager.Instance.single_battle_reward, r =>
 				{
 					IDictionary<string, object> user = r.ResultDictionary;
 					GamePlayer.Instance.SetSinglePlayInfo(Convert.ToInt32(user["player_score"]), Convert.ToInt32(user["player_playcount"]), Convert.ToInt32(user["player_wincount"]), Convert.ToInt32(user["player_rank"]));

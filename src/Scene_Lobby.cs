@@ -1,8 +1,8 @@
 /*
- * The lobby scene: the lobby main (profile and 3D characters), the right menu with its tabs, the
- * bottom-left menu, the panel holder for the tabs and the background. On the first entry of a run
- * it shows the server's popup notices, one after another, except those the player chose not to
- * see again.
+ * The lobby scene: the lobby main (profile, 3D characters and the bottom-left menu, which finds the
+ * profile beside it), the right menu with its tabs, the panel holder for the tabs and the
+ * background. On the first entry of a run it shows the server's popup notices, one after another,
+ * except those the player chose not to see again.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -19,9 +19,9 @@ public class Scene_Lobby : Scene_Base
 		lobbyMain.transform.parent = transform;
 		NGUITools.AddChild(lobbyMain, PrefabLoader.GetPrefab("Panel_LobbyCharacter"));
 		NGUITools.AddChild(lobbyMain, PrefabLoader.GetPrefab("Panel_3DCharacter"));
+		NGUITools.AddChild(lobbyMain, PrefabLoader.GetPrefab("Panel_LobbyButtomLeftMenu"));
 		Open("UIInstantPanelWrapper");
 		Open("Panel_LobbyRightMenu").GetComponent<Panel_LobbyRightMenu>().SetLobbyMain(lobbyMain);
-		Open("Panel_LobbyButtomLeftMenu");
 	}
 
 	IEnumerator Start()

@@ -3,9 +3,6 @@
  * Igras and per skill card of the tables, are made in two groups, and the detector tracks them all
  * at once: a card shown brings up its Igras, and shown again replays it.
  */
-using System.Collections.Generic;
-using UnityEngine;
-using CYVATIX.TBL;
 using GlobalDefines;
 
 public class Scene_SummonCard : Scene_Base
@@ -15,24 +12,10 @@ public class Scene_SummonCard : Scene_Base
 		base.Awake();
 		Open("Panel_SummonCard");
 		ImgTargetDetector detector = GameManagerContainer.Instance.ImgTargetDetector;
-		detector.ImgTargets_igrasObj = ImgTargets("ImgTargets_igras", eImageTargetType.Igras, Table_Igras.Data._list.ConvertAll(v => v._key));
-		detector.ImgTargets_skillObj = ImgTargets("ImgTargets_skill", eImageTargetType.Skill, Table_Skill.Data._list.ConvertAll(v => v._key));
+		detector.ImgTargets_igrasObj = ImgTargets(eImageTargetType.Igras);
+		detector.ImgTargets_skillObj = ImgTargets(eImageTargetType.Skill);
 		detector.VuforiaBehaviour_Register();
 		detector.StartDetect_MultiCall();
-	}
-
-	GameObject ImgTargets(string name, eImageTargetType cardType, List<int> keys)
-	{
-		GameObject group = new GameObject(name);
-		group.transform.parent = transform;
-		foreach (int key in keys)
-		{
-			GameObject target = new GameObject(cardType + "_" + key);
-			target.transform.parent = group.transform;
-			target.AddComponent<Vuforia.TrackableBehaviour>();
-			target.AddComponent<ImgTargetInfo>().CopyFrom(new CardInfo(cardType, key, false));
-		}
-		return group;
 	}
 
 	protected override void OnDestroy()

@@ -47,7 +47,6 @@ public class TableManager : MonoBehaviour
         {
             case "English": return row._en_US;
             case "Japanese": return row._ja_JP;
-            case "Chinese": return row._zh_CN;
             default: return row._ko_KR;
         }
     }

@@ -236,7 +236,7 @@ public class WebAgent : MonoSingleton<WebAgent>
 
 			if( restartCount >= 5 && eventFail != null )
 			{
-				eventFail(new WebError { RequestID = api, WebErrorMessage = "network error" });
+				eventFail(result);
 			}
 			else
 			{

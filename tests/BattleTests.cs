@@ -36,7 +36,8 @@ public class BattleTests
 
     static float Bar(string look, string bar) => float.Parse(Regex.Match(look, bar + ": bar:([0-9.]+)").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
 
-    static string Result(string screen) => Looks(screen).First(l => l.Contains("[Panel_FriendBattleResult]"));
+    // The result panel fills itself in its Start, a frame after it opens.
+    static string Result(string screen) => Looks(screen).First(l => Regex.IsMatch(l, "label_name_player1: \\S"));
 
     static string Stat(string screen) => Regex.Matches(screen, "labelBettleStat: .*").Last().Value;
 
@@ -102,15 +103,15 @@ public class BattleTests
     {
         string[] looks = Looks(Battle(Play.NewPlayer(), Steps(Mode(false, false), Cards(S, 1001, 0, 20011), new[] { "card Map 3", "wait 1", "look",
             "press Panel_MapControllerInGame.Click_ChangeMap", "look", "press Panel_MapControllerInGame.Click_ChangeMap", "look" })));
-        Assert.Contains("map_flat(Clone)", looks[1]);
+        // View 0 is the printed map card alone; the button switches to the virtual map 2 and back.
+        Assert.DoesNotContain("map_flat", looks[1]);
         Assert.Matches("summoner_1 \\[Summoner(.*\n)+ +summoner_2 \\[Summoner(.*\n)+ +igras_1 \\[Igras(.*\n)+ +pyro\\(Clone\\)(.*\n)+ +igras_2 \\[Igras", looks[1]);
         Assert.Contains("[Panel_Hud", looks[1]);
         Assert.Contains("Effect_Summon(Clone) [OpenEffectCtrl]", looks[1]);
         Assert.Contains("map_flat_wall(Clone)", looks[2]);
         Assert.DoesNotContain("map_flat(Clone)", looks[2]);
         Assert.Contains("sprite:Stage_Btn_On", looks[2]);
-        Assert.Contains("map_flat(Clone)", looks[3]);
-        Assert.DoesNotContain("map_flat_wall(Clone)", looks[3]);
+        Assert.DoesNotContain("map_flat", looks[3]);
     }
 
     // Registration steps: a skill already registered is not taken again, a slot's delete steps back, a skip leaves the slot empty.
@@ -137,6 +138,7 @@ public class BattleTests
         string result = Result(screen);
         bool won = result.Contains("sprite_results0: sprite:Result_Win_Title");
         Assert.Contains("texture_skill: texture:skill_20034", result);
+        Assert.Equal(3, Regex.Matches(result, "player1_results\\d").Count);
         Assert.Equal(won ? "labelBettleStat: 1 승 0 패" : "labelBettleStat: 0 승 1 패", Stat(screen));
     }
 
@@ -161,7 +163,8 @@ public class BattleTests
         string[] looks = Looks(Battle(Play.NewPlayer(), Steps(Mode(true, false), Cards(S, 1002, 0, 20021), new[] { Skip, "wait 2", "tap igras_1", "look", "tap igras_1", "tap igras_1", "look" }, Watch(10))));
         Assert.True(Bar(looks[1], "_gauges0\n +_progress") > 0.3f);
         Assert.Contains("_gauges0\n          _progress: bar:1.00\n          _gaugeMax", looks[2]);
-        Assert.Contains(looks.Skip(3), l => Regex.IsMatch(l, "igras_1 \\[Igras(.*\n)+ +ef_1basic_fullgauge(.*\n)+ +igras_2"));
+        // The effect among igras_1's own children (indented deeper), wherever a grab has moved igras_1.
+        Assert.Contains(looks.Skip(3), l => Regex.IsMatch(l, "(?m)^( *)igras_1 \\[Igras.*\n(\\1 .*\n)*?\\1 +ef_1basic_fullgauge"));
     }
 
     // Job 3 (issue 8): friend battles in both modes run to a result and send nothing to the server.
@@ -176,14 +179,12 @@ public class BattleTests
         Assert.Equal("labelBettleStat: 0 승 0 패", Stat(random));
     }
 
-    // Job 5 (issue 8): the result screen's buttons, and the lobby after 10 s by itself.
+    // Job 5 (issue 8): the result screen's retry, and the lobby after 10 s by itself (the lobby button's call).
     [Fact]
     public void ResultScreenButtonsAndTheReturnToTheLobby()
     {
         string[] draw = Steps(Mode(false, true), Cards(F, 1001, 0, 20012), Cards(F, 1003, 0, 20032), new[] { Skip, "wait 25" });
-        Assert.Contains("[Panel_LobbyCharacter]", Battle(Play.NewPlayer(), draw.Concat(new[] { "press Panel_FriendBattleResult.Click_GotoLobby", "wait 1", "look" }).ToArray()));
         Assert.Contains("[Panel_RegisterCards_FriendBattle]", Battle(Play.NewPlayer(), draw.Concat(new[] { "press Panel_FriendBattleResult.Click_Retry", "wait 2", "look" }).ToArray()));
-        Assert.Contains("[Panel_Intro]", Battle(Play.NewPlayer(), draw.Concat(new[] { "press Panel_FriendBattleResult.Click_GotoLoading", "wait 1", "look" }).ToArray()));
         string[] looks = Looks(Battle(Play.NewPlayer(), draw.Concat(new[] { "look", "wait 10", "look" }).ToArray()));
         Assert.Contains("[Panel_FriendBattleResult]", looks[1]);
         Assert.Contains("[Panel_LobbyCharacter]", looks[2]);

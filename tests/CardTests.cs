@@ -122,9 +122,13 @@ public class CardTests
     {
         string[] looks = Looks(Play.Run(Play.NewPlayer(), Start(Shop, "press Panel_CardStore.Click_Buy_IgrasCard", "look").Concat(new[] {
             "press UICardStoreIgras#2.Click_Item", "look", "press Panel_CardStoreItemDetails.Click_Purchase", "wait 1", "look",
-            Inventory, "wait 1", "look" }).ToArray()));
+            Inventory, "wait 1", "look", Shop, "press Panel_CardStore.Click_Buy_IgrasCard", "press UICardStoreIgras#3.Click_Item", "look" }).ToArray()));
         Assert.Matches("label_name: Volt\n +label_price: 2,000", looks[1]);
         Assert.Contains("lable_card_name: Volt 카드 5장", looks[2]);
+        // As many stars as the grade: Volt 5, Leaf 2.
+        Assert.Equal(5, Regex.Matches(looks[2], "go_stars\\d").Count);
+        Assert.Contains("lable_card_name: Leaf 카드 5장", looks[5]);
+        Assert.Equal(2, Regex.Matches(looks[5], "go_stars\\d").Count);
         Assert.Contains("[ff7c35]Electric[-]", looks[2]);
         Assert.Equal(2, Regex.Matches(looks[3], "label_gold: 3,000 G").Count);
         Assert.Matches("Panel_CardDetails_Igras(.*\n)+ +label_name: Volt", looks[3]);

@@ -30,25 +30,19 @@ public class CharacterTests
         Assert.Contains("[Panel_Intro]", looks[4]);
     }
 
+    // The name is checked stripped of spaces and symbols; a refused one is cleared.
     [Theory]
-    [InlineData("", "Please enter a name.")]
-    [InlineData("A", "This name cannot be used.")]
-    [InlineData("xAdMinx", "This name cannot be used.")]
-    [InlineData("정글왕", "This name is already taken.")]
-    [InlineData("Good Name!", "This name is available.")]
-    public void NameCheck(string name, string message)
+    [InlineData("", "Please enter a name.", "")]
+    [InlineData("A", "This name cannot be used.", "")]
+    [InlineData("xAdMinx", "This name cannot be used.", "")]
+    [InlineData("정글왕", "This name is already taken.", "정글왕")]
+    [InlineData("Ab c_d!이름", "This name is available.", "Abcd이름")]
+    public void NameCheck(string name, string message, string checkedName)
     {
         string screen = Play.Run(NewGuest(), Start("press Panel_SelectCharacter.Click_Character0",
             "type Panel_SelectCharacter.inputName " + name, "press Panel_SelectCharacter.Click_VerifyName", "look"));
         Assert.Contains("labelMessage: " + message, screen);
-    }
-
-    [Fact]
-    public void NameIsStrippedOfSpacesAndSymbols()
-    {
-        string screen = Play.Run(NewGuest(), Start("press Panel_SelectCharacter.Click_Character0",
-            "type Panel_SelectCharacter.inputName Ab c_d!이름", "press Panel_SelectCharacter.Click_VerifyName", "look"));
-        Assert.Contains("inputName: input:Abcd이름", screen);
+        Assert.Contains("inputName: input:" + checkedName + "\n", screen);
     }
 
     [Fact]

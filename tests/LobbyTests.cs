@@ -2,6 +2,8 @@
 // and the loss of the session.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class LobbyTests
@@ -15,17 +17,22 @@ public class LobbyTests
 
     static string[] Looks(string screen) { return screen.Split("> look"); }
 
+    // Home after a tab refreshes the profile (gold spent in the store); mail taken after a tab raises
+    // the lobby's one profile.
     [Fact]
     public void ProfileShowsAndHomeRefreshesItAfterATab()
     {
-        string[] looks = Looks(Lobby(Play.NewPlayer(), "look", "press Panel_LobbyButtomLeftMenu.Click_Letterbox", "wait 1",
-            "press Panel_Letterbox.Click_ReceiveAll", "wait 1", "press Panel_LobbyRightMenu.Click_Bible", "press Panel_LobbyRightMenu.Click_Home", "wait 1", "look"));
+        string[] looks = Looks(Lobby(Play.NewPlayer(), "look", "press Panel_LobbyRightMenu.Click_Shop", "wait 1", "press Panel_CardStore.Click_Buy_SkillCard",
+            "press Panel_CardBuyDialog.Click_Purchase", "wait 1", "press Panel_LobbyRightMenu.Click_Home", "wait 1", "look",
+            "press Panel_LobbyButtomLeftMenu.Click_Letterbox", "wait 1", "press UILetterboxListItem#1.Click_Item", "wait 1", "look"));
         Assert.Contains("labelCharacterLevel: LV. 1", looks[1]);
         Assert.Contains("labelJunglePoint: 5,000 G", looks[1]);
         Assert.Contains("labelBettleStat: 0 승 0 패", looks[1]);
         Assert.Matches("labelRank: \\d+ 위", looks[1]);
         Assert.Contains("sprite:Cha_portrait_Sample_00", looks[1]);
-        Assert.Contains("labelJunglePoint: 6,500 G", looks[2]);
+        Assert.Contains("labelJunglePoint: 4,700 G", looks[2]);
+        Assert.Contains("labelJunglePoint: 5,200 G", looks[3]);
+        Assert.Single(Regex.Matches(looks[3], "\\[Panel_LobbyCharacter\\]"));
     }
 
     [Fact]
@@ -126,9 +133,12 @@ public class LobbyTests
     public void ResumeAsksForMailAlsoBeforeLogin()
     {
         string device = Play.NewPlayer();
-        string screen = Play.Run(device, "pause", "resume", "press Panel_Intro.Click_TapToPlay", "wait 1", "pause", "resume", "look");
-        Assert.Contains("[Panel_LobbyCharacter]", screen);
-        Assert.DoesNotContain("Exception", System.IO.File.ReadAllText(System.IO.Path.Combine(device, "last-log.txt")));
+        Play.Run(device, "pause", "resume", "press Panel_Intro.Click_TapToPlay", "wait 1", "pause", "resume", "wait 1");
+        string log = File.ReadAllText(Path.Combine(device, "last-log.txt"));
+        // Before the login only its two requests are answered; in the lobby, after its notices, the resume asks for the mail once.
+        Assert.Equal(2, Regex.Matches(log.Substring(0, log.IndexOf("loginSuccess")), "resultCode").Count);
+        Assert.Single(Regex.Matches(log.Substring(log.IndexOf("\"notice_title\"")), "\"mailbox\":"));
+        Assert.DoesNotContain("Exception", log);
     }
 
     [Fact]

@@ -53,7 +53,8 @@ public class StartTests
     [Fact]
     public void TableWrittenWithWriteTblReadsBackTheSameRows()
     {
-        string dir = Play.NewDevice();
+        // WriteTbl and ReadTbl add "\\Table_Map.tbl" to the path: a file of that name in the device folder.
+        string dir = Path.Combine(Play.NewDevice(), "tables");
         Table_Map.Data.Clear();
         Table_Map.Data.Add(new Table_Map.Data.Values { _key = 7, _model1 = "swamp", _width = 2.5f, _characterGap = 1.25f, _groundAttribute = Table_Enum.eMapAttributeGroundType._Cave });
         Table_Map.Data.Add(new Table_Map.Data.Values { _key = 8, _groundAttribute = Table_Enum.eMapAttributeGroundType._Swamp });

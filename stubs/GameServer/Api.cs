@@ -23,7 +23,7 @@ namespace GameServer
         }
         record Row(int Gold, int Quantity, bool Default);
 
-        const int Igras = 0, Skill = 1, Item = 2, Major = 1, Minor = 0;
+        const int Igras = 0, Skill = 1, Item = 2;
         readonly Dictionary<string, Account> bySid = new(), byUser = new();
         readonly List<object> notices = new();
         readonly Random random = new();
@@ -91,8 +91,6 @@ namespace GameServer
             int Num(string key) => int.Parse(q[key]);
             return api switch
             {
-                "check_version" => new D { ["result"] = Num("major") * 1000 + Num("minor") >= Major * 1000 + Minor ? 1 : 0, ["major"] = Major, ["minor"] = Minor },
-                "check_maintenance" => new D { ["result"] = 0 },
                 "get_account" => GetAccount(q["userid"]),
                 "get_user" => GetUser(a),
                 "verify_player_name" => new D { ["result"] = Taken(FromBase64(q["player_name"]), null) ? 0 : 1 },
@@ -110,8 +108,6 @@ namespace GameServer
                 "register_igras_card" => Register(a, Igras, Num("card_id")),
                 "register_skill_card" => Register(a, Skill, Num("card_id")),
                 "register_item_card" => Register(a, Item, Num("card_id")),
-                "delete_skill_card" => CountDown(a, Skill, Num("card_id"), Num("count")),
-                "delete_item_card" => CountDown(a, Item, Num("card_id"), Num("count")),
                 "use_cards" => UseCards(a, q),
                 "update_single_game_result" => GameResult(a, q["win"] == "1", Num("battle_result_id")),
                 _ => throw new Exception("unknown call"),
@@ -252,23 +248,17 @@ namespace GameServer
             };
         }
 
-        D CountDown(Account a, int kind, int id, int count)
-        {
-            if (a.Cards[kind].TryGetValue(id, out Card c))
-                c.Count = Math.Max(0, c.Count - count);
-            return new D { ["result"] = true, ["card_id"] = id, ["card_count"] = c?.Count ?? 0 };
-        }
-
         D UseCards(Account a, Dictionary<string, string> q)
         {
             foreach (var (kind, list) in new[] { (Igras, "igras_keys"), (Skill, "skill_keys"), (Item, "item_keys") })
                 foreach (string key in q[list].Split(',', StringSplitOptions.RemoveEmptyEntries))
-                    CountDown(a, kind, int.Parse(key), 1);
+                    if (a.Cards[kind].TryGetValue(int.Parse(key), out Card c))
+                        c.Count = Math.Max(0, c.Count - 1);
             return new D { ["result"] = true };
         }
 
-        // The reward grows with the opponent's grade (the row's difficulty is grade - 2): a win gives
-        // 100 score and 100 gold per grade.
+        // The score grows with the opponent's grade (the row's difficulty is grade - 2): a win gives
+        // 100 score per grade.
         D GameResult(Account a, bool win, int resultId)
         {
             int grade = Math.Max(1, difficulty[resultId] + 2);
@@ -277,7 +267,6 @@ namespace GameServer
             {
                 a.Win++;
                 a.Score += 100 * grade;
-                a.Gold += 100 * grade;
             }
             return User(a);
         }

@@ -1,9 +1,8 @@
 // Stand-in for the game server: an HTTP listener on a loopback port that answers the game's *.do
-// calls with "<code>&<json>" and serves the notice pictures (/img/<name>.png).
+// calls with "<code>&<json>" and serves the notice pictures (/img/<name>.png), which are blank art:
+// the bytes of their own address.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
 using System.Net;
 using System.Text;
 using System.Text.Encodings.Web;
@@ -64,7 +63,7 @@ namespace GameServer
                 else if (path.StartsWith("/img/") && path.EndsWith(".png"))
                 {
                     ctx.Response.ContentType = "image/png";
-                    body = Png;
+                    body = Encoding.UTF8.GetBytes(path);
                 }
                 else
                 {
@@ -98,43 +97,5 @@ namespace GameServer
         }
 
         static readonly JsonSerializerOptions Json = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
-
-        // A 1x1 opaque PNG: signature, IHDR, IDAT (zlib of one filtered scanline), IEND.
-        static readonly byte[] Png = MakePng();
-
-        static byte[] MakePng()
-        {
-            var zipped = new MemoryStream();
-            using (var z = new ZLibStream(zipped, CompressionLevel.Optimal))
-                z.Write(new byte[] { 0, 0x4c, 0x9a, 0x3c }, 0, 4);
-            var png = new MemoryStream();
-            png.Write(new byte[] { 0x89, 0x50, 0x4e, 0x47, 0x0d, 0x0a, 0x1a, 0x0a }, 0, 8);
-            Chunk(png, "IHDR", new byte[] { 0, 0, 0, 1, 0, 0, 0, 1, 8, 2, 0, 0, 0 });
-            Chunk(png, "IDAT", zipped.ToArray());
-            Chunk(png, "IEND", new byte[0]);
-            return png.ToArray();
-        }
-
-        static void Chunk(Stream s, string type, byte[] data)
-        {
-            byte[] td = new byte[data.Length + 4];
-            Encoding.ASCII.GetBytes(type).CopyTo(td, 0);
-            data.CopyTo(td, 4);
-            uint crc = 0xffffffff;
-            foreach (byte b in td)
-            {
-                crc ^= b;
-                for (int k = 0; k < 8; k++)
-                    crc = (crc & 1) != 0 ? 0xedb88320 ^ (crc >> 1) : crc >> 1;
-            }
-            BigEndian(s, (uint)data.Length);
-            s.Write(td, 0, td.Length);
-            BigEndian(s, ~crc);
-        }
-
-        static void BigEndian(Stream s, uint v)
-        {
-            s.Write(new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v }, 0, 4);
-        }
     }
 }

@@ -8,11 +8,8 @@ public class OneSignal
     public delegate void NotificationReceived(string message, Dictionary<string, object> additionalData, bool isActive);
     public delegate void IdsAvailable(string playerID, string pushToken);
 
-    static NotificationReceived notificationReceived;
-    static bool inAppAlerts;
-
-    public static void Init(string appId, string googleProjectNumber, NotificationReceived received) { notificationReceived = received; }
-    public static void EnableInAppAlertNotification(bool enable) { inAppAlerts = enable; }
+    public static void Init(string appId, string googleProjectNumber, NotificationReceived received) { }
+    public static void EnableInAppAlertNotification(bool enable) { }
 
     public static void GetIdsAvailable(IdsAvailable callback)
     {

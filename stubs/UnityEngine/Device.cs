@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's device information: the screen (1920 x 1080 until SetResolution),
-// the system (fixed values for the console player), the language enum and the engine's exception.
-// Also declares the namespaces UnityEngine.UI and UnityEngine.SceneManagement, which scripts import
-// without using anything from them.
+// the system (the console player; a device id for each data folder), the language enum and the
+// engine's exception. Also declares the namespaces UnityEngine.UI and UnityEngine.SceneManagement,
+// which scripts import without using anything from them.
 using System;
 
 namespace UnityEngine
@@ -22,7 +22,16 @@ namespace UnityEngine
     {
         public static string operatingSystem => "Console Player";
         public static string deviceModel => "Console";
-        public static string deviceUniqueIdentifier => "console-device-0001";
+        // Made once for each data folder and kept there.
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                string file = System.IO.Path.Combine(Application.persistentDataPath, "device-id");
+                if (!System.IO.File.Exists(file)) System.IO.File.WriteAllText(file, Guid.NewGuid().ToString("N"));
+                return System.IO.File.ReadAllText(file);
+            }
+        }
     }
 
     public enum SystemLanguage { English, Japanese, Korean, Unknown }

@@ -10,28 +10,19 @@ namespace UnityEngine.Rendering
 
 namespace UnityEngine
 {
-    public class Texture : Object
-    {
-        public int width { get; protected set; }
-        public int height { get; protected set; }
-    }
+    public class Texture : Object { }
 
     public class Texture2D : Texture
     {
         internal byte[] data;
 
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { }
 
-        // Keeps the encoded image; a PNG's size is read from its header as a decoder would.
+        // Keeps the encoded image as it is: nothing here decodes or draws it.
         public bool LoadImage(byte[] bytes)
         {
             if (bytes == null || bytes.Length == 0) return false;
             data = bytes;
-            if (bytes.Length >= 24 && bytes[1] == 'P' && bytes[2] == 'N' && bytes[3] == 'G')
-            {
-                width = bytes[16] << 24 | bytes[17] << 16 | bytes[18] << 8 | bytes[19];
-                height = bytes[20] << 24 | bytes[21] << 16 | bytes[22] << 8 | bytes[23];
-            }
             return true;
         }
     }

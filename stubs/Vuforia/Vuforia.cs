@@ -1,6 +1,7 @@
 // Stand-in for Vuforia, the AR camera (a device): it starts at once, and sees the printed card that
-// the console holds up (`card <type> <key>`) until it is taken away (`card off`), across scenes. A printed card is
-// an image target: a trackable carrying the game's ImgTargetInfo with that card's type and key.
+// the console holds up (`card <type> <key>`) until it is taken away (`card off`), across scenes. It
+// recognises a card only among the loaded scene's image targets: a trackable carrying the game's
+// ImgTargetInfo with that card's type and key.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -57,7 +58,7 @@ namespace Vuforia
     }
 
     /// <summary>What the camera sees: the console holds a printed card up to it. The card is the loaded
-    /// scene's image target of that type and key, made when the scene has none.</summary>
+    /// scene's image target of that type and key; a card the scene has no target for is not seen.</summary>
     internal static class ARCamera
     {
         static string heldType;
@@ -71,15 +72,7 @@ namespace Vuforia
         internal static TrackableBehaviour Seen()
         {
             if (heldType == null || held) return held;
-            held = global::UnityEngine.Object.FindObjectsOfType<TrackableBehaviour>(true).FirstOrDefault(t => Is(t, heldType, heldKey));
-            if (held) return held;
-            var go = new GameObject(heldType + "_" + heldKey);
-            held = go.AddComponent<TrackableBehaviour>();
-            Type info = Engine.GameTypes.First(t => t.Name == "ImgTargetInfo");
-            Component c = go.AddComponent(info);
-            info.GetField("_cardType", Flags).SetValue(c, Enum.Parse(info.GetField("_cardType", Flags).FieldType, heldType));
-            info.GetField("_tableKey", Flags).SetValue(c, heldKey);
-            return held;
+            return held = global::UnityEngine.Object.FindObjectsOfType<TrackableBehaviour>(true).FirstOrDefault(t => Is(t, heldType, heldKey));
         }
 
         const System.Reflection.BindingFlags Flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;

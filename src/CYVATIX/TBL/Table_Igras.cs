@@ -287,7 +287,7 @@ namespace CYVATIX.TBL
 							writer.Write((System.String)values._screamSound[2]);
 							writer.Write((System.String)values._fallEffect);
 							writer.Write((System.String)values._fallSound);
-							writer.Write((short)values._attribute);
+							writer.Write((System.Int16)values._attribute);
 							writer.Write((System.Single)values._doubleGaugeUp);
 							writer.Write((System.Single)values._doubleGaugeDown);
 							writer.Write((System.Single)values._groundAttributeJungle);
@@ -304,17 +304,17 @@ namespace CYVATIX.TBL
 							writer.Write((System.Single)values._moveSpeed);
 							writer.Write((System.Single)values._defRange);
 							writer.Write((System.Single)values._chargeRange);
-							writer.Write((short)values._grabbedPosition);
-							writer.Write((short)values._att_1_hitPosition[0]);
-							writer.Write((short)values._att_1_hitPosition[1]);
-							writer.Write((short)values._att_1_hitPosition[2]);
-							writer.Write((short)values._att_1_hitPosition[3]);
-							writer.Write((short)values._att_1_hitPosition[4]);
-							writer.Write((short)values._att_2_hitPosition[0]);
-							writer.Write((short)values._att_2_hitPosition[1]);
-							writer.Write((short)values._att_2_hitPosition[2]);
-							writer.Write((short)values._att_2_hitPosition[3]);
-							writer.Write((short)values._att_2_hitPosition[4]);
+							writer.Write((System.Int16)values._grabbedPosition);
+							writer.Write((System.Int16)values._att_1_hitPosition[0]);
+							writer.Write((System.Int16)values._att_1_hitPosition[1]);
+							writer.Write((System.Int16)values._att_1_hitPosition[2]);
+							writer.Write((System.Int16)values._att_1_hitPosition[3]);
+							writer.Write((System.Int16)values._att_1_hitPosition[4]);
+							writer.Write((System.Int16)values._att_2_hitPosition[0]);
+							writer.Write((System.Int16)values._att_2_hitPosition[1]);
+							writer.Write((System.Int16)values._att_2_hitPosition[2]);
+							writer.Write((System.Int16)values._att_2_hitPosition[3]);
+							writer.Write((System.Int16)values._att_2_hitPosition[4]);
 						}
 					}
 

@@ -160,8 +160,8 @@ namespace CYVATIX.TBL
 							writer.Write((System.Int32)values._name);
 							writer.Write((System.Int32)values._Desc);
 							writer.Write((System.String)values._icon);
-							writer.Write((short)values._itemEffectType);
-							writer.Write((short)values._target);
+							writer.Write((System.Int16)values._itemEffectType);
+							writer.Write((System.Int16)values._target);
 							writer.Write((System.Int32)values._durationTurn);
 							writer.Write((System.Int32)values._value);
 							writer.Write((System.String)values._effect);

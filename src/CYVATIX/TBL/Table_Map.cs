@@ -136,7 +136,7 @@ namespace CYVATIX.TBL
 					{
 						{
 							writer.Write((System.Int32)values._key);
-                            writer.Write((short)values._groundAttribute);
+                            writer.Write((System.Int16)values._groundAttribute);
 							writer.Write((System.String)values._icon);
 							writer.Write((System.String)values._amb);
 							writer.Write((System.String)values._bgm);

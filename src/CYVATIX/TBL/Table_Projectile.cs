@@ -132,7 +132,7 @@ namespace CYVATIX.TBL
 							writer.Write((System.String)values._effect);
 							writer.Write((System.Single)values._speed);
 							writer.Write((System.Single)values._attRange);
-							writer.Write((short)values._firePosition);
+							writer.Write((System.Int16)values._firePosition);
 							writer.Write((System.String)values._hitEffect);
 							writer.Write((System.String)values._hitSound);
 						}

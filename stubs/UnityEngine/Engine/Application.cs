@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's Application and Debug. Scenes load by name at the end of the
-// frame; the data folder is a setting (GAME_DATA_DIR); OpenURL shows the address it would open.
+// frame; the data folder is a setting (GAME_DATA_DIR); the system language is the console's locale;
+// OpenURL shows the address it would open.
 // The engine log goes to standard error.
 using System;
 using System.IO;
@@ -18,7 +19,16 @@ namespace UnityEngine
                 return dir;
             }
         }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+        // The console's locale (LANG, e.g. ko_KR.UTF-8) is the system's language.
+        public static SystemLanguage systemLanguage
+        {
+            get
+            {
+                string lang = Environment.GetEnvironmentVariable("LANG") ?? "";
+                return lang.StartsWith("ko") ? SystemLanguage.Korean : lang.StartsWith("ja") ? SystemLanguage.Japanese
+                    : lang.StartsWith("en") ? SystemLanguage.English : SystemLanguage.Unknown;
+            }
+        }
         public static string bundleIdentifier { get { return "com.example.cardbattle"; } }
 
         public static void LoadLevel(string name) { Engine.LoadLevel(name, null); }

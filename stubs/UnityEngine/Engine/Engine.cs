@@ -1,7 +1,8 @@
 // Stand-in for the Unity player's runtime: the frame loop on a fixed simulated time step, the
 // behaviours' messages, coroutines, delayed calls, deferred destruction, scene loading by name,
 // Instantiate, and the scene/prefab content stand-in (serialized fields still null are filled
-// with placeholders, see DESIGN.md).
+// with placeholders, see DESIGN.md; an array gets the length that the game's layout gives it in
+// Resources/ArrayLengths.txt, else PlaceholderCount elements).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -63,7 +64,7 @@ namespace UnityEngine
             string name = pendingScene; pendingScene = null;
             foreach (var go in objects.ToArray()) if (go && go.transform.parent == null && !go.keepOnLoad) DestroyNow(go);
             Type type = GameTypes.FirstOrDefault(t => t.Name == name && typeof(MonoBehaviour).IsAssignableFrom(t));
-            var scene = new GameObject(name) { placeholder = true };
+            var scene = new GameObject(name);
             if (type != null) scene.AddComponent(type); else Debug.LogError("Scene '" + name + "' has no scene script");
             if (pendingLoad != null) { pendingLoad.isDone = true; pendingLoad = null; }
         }
@@ -322,7 +323,7 @@ namespace UnityEngine
             foreach (var f in Fields(c.GetType(), typeof(MonoBehaviour)).Where(Serialized))
             {
                 if (f.GetValue(c) != null) continue;
-                object v = (object)Above(f.FieldType, c.transform) ?? Make(f.FieldType, f.Name, c.transform);
+                object v = (object)Above(f.FieldType, c.transform) ?? Make(f.FieldType, f.Name, c.transform, Length(f));
                 if (v != null) f.SetValue(c, v);
             }
         }
@@ -334,7 +335,22 @@ namespace UnityEngine
                 foreach (var c in t.gameObject.components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
             return null;
         }
-        static object Make(Type type, string name, Transform parent)
+        static Dictionary<string, int> lengths;
+        // The length the game's layout gives this array field ("Type.field length" lines), else PlaceholderCount.
+        static int Length(FieldInfo f)
+        {
+            if (lengths == null)
+            {
+                lengths = new Dictionary<string, int>();
+                foreach (string line in Resources.Load<TextAsset>("ArrayLengths").text.Split('\n'))
+                {
+                    string[] parts = line.Trim().Split(' ');
+                    if (parts.Length == 2 && !line.StartsWith("#")) lengths[parts[0]] = int.Parse(parts[1]);
+                }
+            }
+            return lengths.TryGetValue(f.DeclaringType.Name + "." + f.Name, out int n) ? n : PlaceholderCount;
+        }
+        static object Make(Type type, string name, Transform parent, int count)
         {
             if (type == typeof(string)) return string.Empty;
             if (type == typeof(GameObject)) return Placeholder(name, parent);
@@ -352,8 +368,8 @@ namespace UnityEngine
             if (type.IsArray)
             {
                 Type e = type.GetElementType();
-                var a = Array.CreateInstance(e, PlaceholderCount);
-                for (int i = 0; i < a.Length; i++) { object v = Make(e, name + i, parent); if (v != null) a.SetValue(v, i); }
+                var a = Array.CreateInstance(e, count);
+                for (int i = 0; i < a.Length; i++) { object v = Make(e, name + i, parent, PlaceholderCount); if (v != null) a.SetValue(v, i); }
                 return a;
             }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
@@ -363,7 +379,7 @@ namespace UnityEngine
                 object o = Activator.CreateInstance(type);
                 Transform under = null;
                 foreach (var f in Fields(type, typeof(object)).Where(Serialized))
-                    if (f.GetValue(o) == null) f.SetValue(o, Make(f.FieldType, f.Name, under = under ?? Placeholder(name, parent).transform));
+                    if (f.GetValue(o) == null) f.SetValue(o, Make(f.FieldType, f.Name, under = under ?? Placeholder(name, parent).transform, Length(f)));
                 return o;
             }
             return null;

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's GameObject: a named, tagged object in the scene holding a
 // transform and components, with its own and its hierarchy's active state. Objects made from a
-// prefab or a scene (placeholder set) get a missing component or child when the code asks for one.
+// prefab, and placeholders, get a missing component or child when the code asks for one; objects
+// the game's own code creates (the scene scripts' roots and their children) do not.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,0 +1,7 @@
+/*
+ * The number format the web agent sets.
+ */
+public static class BigDouble
+{
+    public static string convString;
+}

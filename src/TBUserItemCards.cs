@@ -1,0 +1,11 @@
+/*
+ * An item card record the server sends (see TBUserCards).
+ */
+using System;
+using System.Collections.Generic;
+
+public class TBUserItemCards : TBUserCards
+{
+    public TBUserItemCards(IDictionary<string, object> row) : base(row) { }
+    public TBUserItemCards(int a, int b, int card_id, int card_count, DateTime timelimit, bool is_default_card) : base(a, b, card_id, card_count, timelimit, is_default_card) { }
+}
