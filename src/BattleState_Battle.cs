@@ -126,7 +126,7 @@ public class BattleState_Battle : FSMState<GlobalDefines.eFSM_Battle_State>
             }
             else if (attackHited.pActionType == GlobalDefines.eActionType.Evasion)
             {
-                if (skill._attType != Table_Enum.eAttType._Counter)
+                if (skill == null || skill._attType != Table_Enum.eAttType._Counter)
                     DoDamage(attackHited.pAttacker);
 
                 PlayHitEffect_SkillAttack(attackHited.pAttacker, attackHited.EventIndex);
@@ -187,10 +187,16 @@ public class BattleState_Battle : FSMState<GlobalDefines.eFSM_Battle_State>
             _attackCount[(int)iter] = self.GetAttackCountInCurRound();
             _calculatedDamage[(int)iter] = 0;
 
+            if (selfSkill == null)
+            {
+                _damage[(int)iter] = 0;
+                continue;
+            }
+
             if (selfSkill._attType == Table_Enum.eAttType._Charge)
             {
-                if (enemySkill._attType == Table_Enum.eAttType._Evasion
-                    || enemySkill._attType == Table_Enum.eAttType._RangeCharge)
+                if (enemySkill?._attType == Table_Enum.eAttType._Evasion
+                    || enemySkill?._attType == Table_Enum.eAttType._RangeCharge)
                 {
                     _damage[(int)iter] = 0;
                     continue;
@@ -198,9 +204,9 @@ public class BattleState_Battle : FSMState<GlobalDefines.eFSM_Battle_State>
             }
             else if (selfSkill._attType == Table_Enum.eAttType._Counter)
             {
-                if (enemySkill._attType == Table_Enum.eAttType._Charge
-                    || enemySkill._attType == Table_Enum.eAttType._Counter
-                    || enemySkill._attType == Table_Enum.eAttType._RangeCharge)
+                if (enemySkill?._attType == Table_Enum.eAttType._Charge
+                    || enemySkill?._attType == Table_Enum.eAttType._Counter
+                    || enemySkill?._attType == Table_Enum.eAttType._RangeCharge)
                 {
                     _damage[(int)iter] = 0;
                     continue;
@@ -208,8 +214,8 @@ public class BattleState_Battle : FSMState<GlobalDefines.eFSM_Battle_State>
             }
             else if (selfSkill._attType == Table_Enum.eAttType._Evasion)
             {
-                if (enemySkill._attType == Table_Enum.eAttType._Counter
-                    || enemySkill._attType == Table_Enum.eAttType._Evasion)
+                if (enemySkill?._attType == Table_Enum.eAttType._Counter
+                    || enemySkill?._attType == Table_Enum.eAttType._Evasion)
                 {
                     _damage[(int)iter] = 0;
                     continue;
@@ -217,7 +223,7 @@ public class BattleState_Battle : FSMState<GlobalDefines.eFSM_Battle_State>
             }
             else if (selfSkill._attType == Table_Enum.eAttType._RangeCharge)
             {
-                if (enemySkill._attType == Table_Enum.eAttType._Evasion)
+                if (enemySkill?._attType == Table_Enum.eAttType._Evasion)
                 {
                     _damage[(int)iter] = 0;
                     continue;

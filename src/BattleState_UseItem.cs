@@ -109,21 +109,23 @@ public class BattleState_UseItem : FSMState<GlobalDefines.eFSM_Battle_State>
         }
         else if (isStealItem_1)
         {
-            bool isSuccess = (IsStealAble(_igras_1.ItemTableInfo._itemEffectType) && Random.Range(0, 2) == 0);
+            bool isSuccess = (_igras_2.ItemTableInfo != null && IsStealAble(_igras_2.ItemTableInfo._itemEffectType) && Random.Range(0, 2) == 0);
             Handler.Broadcast(new Msg.ShowItemStealUI(GlobalDefines.ePlayerType._1, isSuccess));
             while (!_isStealEnded)
                 yield return null;
-            _igras_1.ItemTableInfo = _igras_2.ItemTableInfo;
-            _igras_2.ItemTableInfo = null;
+            _igras_1.ItemTableInfo = isSuccess ? _igras_2.ItemTableInfo : null;
+            if (isSuccess)
+                _igras_2.ItemTableInfo = null;
         }
         else if (isStealItem_2)
         {
-            bool isSuccess = (IsStealAble(_igras_2.ItemTableInfo._itemEffectType) && Random.Range(0, 2) == 0);
+            bool isSuccess = (_igras_1.ItemTableInfo != null && IsStealAble(_igras_1.ItemTableInfo._itemEffectType) && Random.Range(0, 2) == 0);
             Handler.Broadcast(new Msg.ShowItemStealUI(GlobalDefines.ePlayerType._2, isSuccess));
             while (!_isStealEnded)
                 yield return null;
-            _igras_2.ItemTableInfo = _igras_1.ItemTableInfo;
-            _igras_1.ItemTableInfo = null;
+            _igras_2.ItemTableInfo = isSuccess ? _igras_1.ItemTableInfo : null;
+            if (isSuccess)
+                _igras_1.ItemTableInfo = null;
         }
 
         

@@ -39,9 +39,9 @@ public class GameOption : NativeSingleton<GameOption>
 
     private static void Load()
     {
-        // A missing key reads as English, so the system-language choice below runs only when an
-        // empty value was stored. That choice is then written back.
-        gameLanguage = PlayerPrefs.GetString("GameLanguage", "English");
+        // A missing key reads as empty, so the first launch takes the system language, which is
+        // then written back.
+        gameLanguage = PlayerPrefs.GetString("GameLanguage", string.Empty);
         if (gameLanguage == string.Empty)
         {
             switch (Application.systemLanguage)

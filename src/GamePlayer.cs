@@ -388,19 +388,19 @@ public class GamePlayer : GenericSingleton<GamePlayer>
         }
     }
 
-    public ReadOnlyCollection<TBUserIgrasCards> UserSkillCardList
+    public ReadOnlyCollection<TBUserSkillCards> UserSkillCardList
     {
         get
         {
-            return userIgrasCardList.AsReadOnly();
+            return userSkillCardList.AsReadOnly();
         }
     }
 
-    public ReadOnlyCollection<TBUserIgrasCards> UserItemCardList
+    public ReadOnlyCollection<TBUserItemCards> UserItemCardList
     {
         get
         {
-            return userIgrasCardList.AsReadOnly();
+            return userItemCardList.AsReadOnly();
         }
     }
     #endregion

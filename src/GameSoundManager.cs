@@ -183,7 +183,7 @@ public class GameSoundManager : MonoBehaviour
             yield break;
         if (null == audio)
             yield break;
-        while (audio && music)
+        while (audio && music && music == mCurrentMusic)
         {
             audio.volume += Time.deltaTime * 0.25f;
             if(audio.volume >= targetVolumn)

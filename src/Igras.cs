@@ -62,8 +62,8 @@ public class Igras : MonoBehaviour, EventSystem.Listener
 	}
 	public CYVATIX.TBL.Table_Skill.Data.Values GetSkillTableInfo(int round)
 	{
-		if (round < 0) return null;
-		if (round >= _skillTableInfos.Count)
+		if (round < 0 || _skillTableInfos.Count == 0) return null;
+		while (round >= _skillTableInfos.Count)
 		{
 			for(int i = 0, max = _skillTableInfos.Count; i < max; ++i)
 			{
@@ -324,17 +324,17 @@ public class Igras : MonoBehaviour, EventSystem.Listener
 				}
 				else if(buffInfo._buffType == GlobalDefines.eBuffType.Charge_RangeCharge)
 				{
-					if(table_skillInCurRound._attType == CYVATIX.TBL.Table_Enum.eAttType._Charge || table_skillInCurRound._attType == CYVATIX.TBL.Table_Enum.eAttType._RangeCharge)
+					if(table_skillInCurRound != null && (table_skillInCurRound._attType == CYVATIX.TBL.Table_Enum.eAttType._Charge || table_skillInCurRound._attType == CYVATIX.TBL.Table_Enum.eAttType._RangeCharge))
 						result += buffInfo._value;
 				}
 				else if(buffInfo._buffType == GlobalDefines.eBuffType.Counter)
 				{
-					if(table_skillInCurRound._attType == CYVATIX.TBL.Table_Enum.eAttType._Counter)
+					if(table_skillInCurRound != null && table_skillInCurRound._attType == CYVATIX.TBL.Table_Enum.eAttType._Counter)
 						result += buffInfo._value;
 				}
 				else if(buffInfo._buffType == GlobalDefines.eBuffType.Evasion)
 				{
-					if(table_skillInCurRound._attType == CYVATIX.TBL.Table_Enum.eAttType._Evasion)
+					if(table_skillInCurRound != null && table_skillInCurRound._attType == CYVATIX.TBL.Table_Enum.eAttType._Evasion)
 						result += buffInfo._value;
 				}
 			}
@@ -467,12 +467,14 @@ public class Igras : MonoBehaviour, EventSystem.Listener
 		if(_model == null)
 		{
 			Debug.LogError("model is null");
+			return;
 		}
 
 		IgrasShadowMark shadowMark = _model.GetComponentInChildren<IgrasShadowMark>();
 		if(shadowMark == null)
 		{
 			Debug.LogError("shadow mark is null");
+			return;
 		}
 
 		shadowMark.Show(show);

@@ -37,7 +37,7 @@ public class IgrasState_Idle : FSMState<GlobalDefines.eFSM_Igras_State>
 
             GetComponentInChildren<IgrasAnimator>().PlayAnimation(GlobalDefines.IgrasAnimationType.idle);
             
-            if(_mySkillInfo._attType != CYVATIX.TBL.Table_Enum.eAttType._Evasion)
+            if(_mySkillInfo == null || _mySkillInfo._attType != CYVATIX.TBL.Table_Enum.eAttType._Evasion)
                 StartCoroutine(CheckingProjectileCollision());
         }
     }

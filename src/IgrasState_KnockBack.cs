@@ -139,7 +139,7 @@ public class IgrasState_KnockBack : FSMState<GlobalDefines.eFSM_Igras_State>
 					else if((_enemy.transform.position.x - JiniUtilities.NativeSingleton<Terrain>.Instance.Left) > (_enemy.transform.position.z - JiniUtilities.NativeSingleton<Terrain>.Instance.Top))
 						transform.localEulerAngles = new Vector3(0.0f, 180.0f, 0.0f);
 
-					else transform.localEulerAngles =  new Vector3(0.0f, Random.Range(0, 2) == 0 ? 0 : -90, 180.0f);
+					else transform.localEulerAngles =  new Vector3(0.0f, Random.Range(0, 2) == 0 ? 180 : -90, 0.0f);
 		}
 		else if(transform.position.x >= JiniUtilities.NativeSingleton<Terrain>.Instance.Right && transform.position.z <= JiniUtilities.NativeSingleton<Terrain>.Instance.Top)
 		{
@@ -149,7 +149,7 @@ public class IgrasState_KnockBack : FSMState<GlobalDefines.eFSM_Igras_State>
 					else if((JiniUtilities.NativeSingleton<Terrain>.Instance.Right - _enemy.transform.position.x) > (_enemy.transform.position.z - JiniUtilities.NativeSingleton<Terrain>.Instance.Top))
 						transform.localEulerAngles = new Vector3(0.0f, 180.0f, 0.0f);
 
-					else transform.localEulerAngles = new Vector3(0.0f, Random.Range(0, 2) == 0 ? 0 : 90, 180.0f);
+					else transform.localEulerAngles = new Vector3(0.0f, Random.Range(0, 2) == 0 ? 180 : 90, 0.0f);
 		}
 		else if(transform.position.x <= JiniUtilities.NativeSingleton<Terrain>.Instance.Left && transform.position.z >= JiniUtilities.NativeSingleton<Terrain>.Instance.Bottom)
 		{

@@ -177,6 +177,8 @@ public class ImgTargetDetector : MonoBehaviour
 	{
 		ClearDetectedInfo();
 		StopAllCoroutines();
+		if (eventDeviceAutoFocusComplete != null)
+			StartCoroutine ("CoCameraDeviceAutoFocus");
 	}
 
 	IEnumerator DetectingCard_Ctrl(GlobalDefines.eImageTargetType cardType)
@@ -227,8 +229,11 @@ public class ImgTargetDetector : MonoBehaviour
 						charObj.transform.SetParent (_detectedImgTarget.transform);
 
 						GameObject go = GameManagerContainer.Instance.ResourceManager.LoadIgras(imgTargetInfo.TableKey, charObj.transform, false, true, false, GlobalDefines.ePlayerType._1);
-						go.transform.localScale *= 1.7f;
-						go.transform.eulerAngles = new Vector3(0f, 180f, 0f);
+						if (go != null)
+						{
+							go.transform.localScale *= 1.7f;
+							go.transform.eulerAngles = new Vector3(0f, 180f, 0f);
+						}
 						isFound = true;						
 					}
 					else if (imgTargetInfo.CardType == GlobalDefines.eImageTargetType.Skill)
@@ -240,8 +245,11 @@ public class ImgTargetDetector : MonoBehaviour
 						charObj.transform.SetParent (_detectedImgTarget.transform);
 
 						GameObject go = GameManagerContainer.Instance.ResourceManager.LoadIgras(skillTableInfo._owner, charObj.transform, false, true, false, GlobalDefines.ePlayerType._1);
-						go.transform.localScale *= 1.7f;
-						go.transform.eulerAngles = new Vector3(0f, 180f, 0f);
+						if (go != null)
+						{
+							go.transform.localScale *= 1.7f;
+							go.transform.eulerAngles = new Vector3(0f, 180f, 0f);
+						}
 						isFound = true;	
 					}
 				}
@@ -417,10 +425,10 @@ public class ImgTargetDetector : MonoBehaviour
 						{
 							go.transform.localScale *= 1.7f;
 							go.transform.eulerAngles = new Vector3(0f, 180f, 0f);
+							Vector3 scale = go.transform.localScale;
+							go.transform.localScale = Vector3.zero;
+							LeanTween.scale (go, scale, 0.3f).setEase (LeanTweenType.easeOutBounce);
 						}
-						Vector3 scale = go.transform.localScale;
-						go.transform.localScale = Vector3.zero;
-						LeanTween.scale (go, scale, 0.3f).setEase (LeanTweenType.easeOutBounce);
 						isFound = true;						
 					}
 					else if (imgTargetInfo.CardType == GlobalDefines.eImageTargetType.Skill)
@@ -432,10 +440,10 @@ public class ImgTargetDetector : MonoBehaviour
 							{
 								go.transform.localScale *= 1.7f;
 								go.transform.eulerAngles = new Vector3(0f, 180f, 0f);
+								Vector3 scale = go.transform.localScale;
+								go.transform.localScale = Vector3.zero;
+								LeanTween.scale (go, scale, 0.3f).setEase (LeanTweenType.easeOutBounce);
 							}
-							Vector3 scale = go.transform.localScale;
-							go.transform.localScale = Vector3.zero;
-							LeanTween.scale (go, scale, 0.3f).setEase (LeanTweenType.easeOutBounce);
 							isFound = true;	
 						}
 					}

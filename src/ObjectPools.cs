@@ -100,9 +100,9 @@ public class ObjectPools : Singleton<ObjectPools> {
 
     public void DespawnAll()
     {
-        foreach (KeyValuePair<string, Transform> item in loadedprefabs)
+        foreach (Transform item in _spawnPool)
         {
-            item.Value.parent = _spawnPool.group;
+            item.parent = _spawnPool.group;
         }
 
         _spawnPool.DespawnAll();

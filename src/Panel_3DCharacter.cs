@@ -32,7 +32,7 @@ public class Panel_3DCharacter : MonoBehaviour
     }
     private IEnumerator CoChangeSummonerAni()
     {
-        bool isForever = true;
+        bool isForever = models[0] != null;
         while (isForever)
         {
             for (int i = 0; i < 3; ++i)
@@ -47,7 +47,7 @@ public class Panel_3DCharacter : MonoBehaviour
     private IEnumerator CoChangeIgrasAni()
     {
         //victory_to_idle --> (idle)x5 --> victroy_to_idle...
-        bool isForever = true;
+        bool isForever = models[1] != null;
         while (isForever)
         {
             models[1].GetComponent<IgrasAnimator>().PlayAnimation(GlobalDefines.IgrasAnimationType.victory_to_idle);

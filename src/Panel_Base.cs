@@ -72,8 +72,9 @@ public class Panel_Base : MonoBehaviour
                 childPanel.RebuildAllDrawCalls();
             }
 
-			// A new background is created on every Show(true) and is parented to this panel's
-			// parent, not to the panel.
+			// A new background is created on every Show(true), replacing the earlier one, and is
+			// parented to this panel's parent, not to the panel.
+			if(goBackground) Destroy (goBackground);
 			goBackground = NGUITools.AddChild(transform.parent.gameObject, PrefabLoader.GetPrefab("UIBackground"));
             // Mdepth is the panel's own depth after adjustment, floored at zero, so the background
             // sits one layer below it. A panel at depth 12 gets a background at 11.

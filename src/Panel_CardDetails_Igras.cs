@@ -102,7 +102,7 @@ public class Panel_CardDetails_Igras : Panel_Base
 
 		int indexer = 0;
 
-		while(true)
+		while(igrasObj)
 		{
 			yield return new WaitForSeconds(3.0f); // min 주기 3초
 
@@ -126,6 +126,8 @@ public class Panel_CardDetails_Igras : Panel_Base
 
 	private void UpdateProfile()
 	{
+		if (item == null)
+			return;
 		label_name.text			= TableManager.GetString(item._name);
 		label_hitpoint.text		= item._cardPrint_hp.ToString();
 		label_attack.text		= item._cardPrint_att.ToString();

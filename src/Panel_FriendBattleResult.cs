@@ -93,7 +93,7 @@ public class Panel_FriendBattleResult : Panel_Base {
 		}
 		// Higher Hp wins, e.g. 12 against 4 gives player1 the win title and effect. Equal positive
 		// Hp, e.g. 5 and 5, matches neither branch, so the sprites keep their scene settings.
-		if(player1.Hp > player2.Hp)
+		else if(player1.Hp > player2.Hp)
 		{
 
 			sprite_results[0].spriteName = "Result_Win_Title";

@@ -242,7 +242,6 @@ public class Panel_Hud : Panel_Base, EventSystem.Listener
 	IEnumerator CoStealAction( GlobalDefines.ePlayerType stealer, bool isSuccess )
 	{
         yield return new WaitForSeconds( 0.5f );
-        isSuccess = true;
         if ( _stealEffectCamera )
             _stealEffectCamera.gameObject.SetActive( true );
 
@@ -272,7 +271,7 @@ public class Panel_Hud : Panel_Base, EventSystem.Listener
             
             yield return new WaitForSeconds( 0.5f );
         }
-        if( stealer == GlobalDefines.ePlayerType._1 )
+        else if( stealer == GlobalDefines.ePlayerType._1 )
         {            
             yield return new WaitForSeconds( 0.3f );
 

@@ -57,7 +57,7 @@ public class Panel_LobbyButtomLeftMenu : Panel_Base
     {
         GameSoundManager.Instance.PlaySFX(GameSoundManager.GameSound.snd_ui_post, 1.0f);
         GameObject go = NGUITools.AddChild(this.gameObject, PrefabLoader.GetPrefab("Panel_Letterbox"));
-        GameObject panel_lobby_main = transform.parent.GetComponentInChildren<Panel_LobbyCharacter>().gameObject;
+        GameObject panel_lobby_main = transform.parent.GetComponentInChildren<Panel_LobbyCharacter>(true).gameObject;
         go.GetComponent<Panel_Letterbox>().SetLobbyMain(panel_lobby_main);
 
         if (eventClick_Letterbox != null)

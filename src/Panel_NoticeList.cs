@@ -71,6 +71,7 @@ public class Panel_NoticeList : Panel_Base
 
         if (errorMsg != null)
         {
+            ShowWaitMessage(false);
             ShowMessage(errorMsg, Panel_MessageDialog.MessageType.OK);
         }
         else

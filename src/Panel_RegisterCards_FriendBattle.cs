@@ -444,8 +444,6 @@ public class Panel_RegisterCards_FriendBattle : Panel_Base
         GameSoundManager.Instance.PlaySFX(GameSoundManager.GameSound.snd_ui_btn);
         go_button_no_has_item.SetActive(false);
 
-        SetNextStep(null);
-
         switch (playerCurrent.CurrentStep)
         {
             case GlobalDefines.eRegisterCardStep.Item:
@@ -475,6 +473,8 @@ public class Panel_RegisterCards_FriendBattle : Panel_Base
             default:
                 break;
         }
+
+        SetNextStep(null);
     }
 
     bool IsAlreadyRegisteredCard(int key)
@@ -723,6 +723,7 @@ public class Panel_RegisterCards_FriendBattle : Panel_Base
         {
             Destroy(child.gameObject);
         }
+        grid.transform.DetachChildren();
         grid.Reposition();
         scrollview.ResetPosition();
         ShowMyCards(false);

@@ -385,7 +385,6 @@ public class Panel_RegisterCards_SingleBattle : Panel_Base
 		GameSoundManager.Instance.PlaySFX(GameSoundManager.GameSound.snd_ui_btn, 1, 0, true);
 
 		go_button_no_has_item.SetActive (false);
-		SetNextStep(null);
 
 		if (playerCurrent.CurrentStep == GlobalDefines.eRegisterCardStep.Item)
 		{
@@ -411,6 +410,8 @@ public class Panel_RegisterCards_SingleBattle : Panel_Base
 		{
 			playerCurrent.SetSlot(5, null);
 		}
+
+		SetNextStep(null);
 	}
 
 
@@ -627,6 +628,7 @@ public class Panel_RegisterCards_SingleBattle : Panel_Base
 		{
 			Destroy(trans.gameObject);	
 		}
+		grid.transform.DetachChildren();
 		grid.Reposition();
 		scrollview.ResetPosition();
 		ShowMyCards(false);

@@ -116,6 +116,9 @@ public class Panel_SelectCharacter : Panel_Base {
     public void Click_VerifyName()
     {
 		GameSoundManager.Instance.PlaySFX(GameSoundManager.GameSound.snd_ui_btn, 1.0f, 0.0f, true);
+		//한글 영문 숫자 만 허용
+		inputName.value = inputName.value.Replace(" ", string.Empty);
+		inputName.value = Regex.Replace(inputName.value, @"[^a-zA-Z0-9가-힣]",string.Empty, RegexOptions.Singleline);
         if(string.IsNullOrEmpty(inputName.value))
 		{
 			ShowMessage(TableManager.GetString(127));
@@ -129,9 +132,6 @@ public class Panel_SelectCharacter : Panel_Base {
 		}
 		else 
 		{
-			//한글 영문 숫자 만 허용
-			inputName.value = inputName.value.Replace(" ", string.Empty);
-			inputName.value = Regex.Replace(inputName.value, @"[^a-zA-Z0-9가-힣]",string.Empty, RegexOptions.Singleline);
         	int nCount = CYVATIX.TBL.Table_Ban.Data._list.Count;
 			for(int i = 0; i < nCount; i++)
 			{
@@ -189,6 +189,9 @@ public class Panel_SelectCharacter : Panel_Base {
 			return;
 		}
 		//이름과 커릭터 소환
+		//한글 영문 숫자 만 허용
+		inputName.value = inputName.value.Replace(" ", string.Empty);
+		inputName.value = Regex.Replace(inputName.value, @"[^a-zA-Z0-9가-힣]",string.Empty, RegexOptions.Singleline);
 		if(inputName.value.Length < 2)
 		{
 			ShowMessage(TableManager.GetString(128));
@@ -198,9 +201,6 @@ public class Panel_SelectCharacter : Panel_Base {
 		}
 		else 
 		{
-			//한글 영문 숫자 만 허용
-			inputName.value = inputName.value.Replace(" ", string.Empty);
-			inputName.value = Regex.Replace(inputName.value, @"[^a-zA-Z0-9가-힣]",string.Empty, RegexOptions.Singleline);
         	int nCount = CYVATIX.TBL.Table_Ban.Data._list.Count;
 			for(int i = 0; i < nCount; i++)
 			{

@@ -77,7 +77,7 @@ public class Projectile : MonoBehaviour
         {
             transform.position += transform.forward * _tableInfo._speed * Time.deltaTime;
 
-            if (!NativeSingleton<Terrain>.Instance.IsInProjectileBounds(transform.position) && _round != Singleton<BattleManager>.Instance.SkillRound)
+            if (!NativeSingleton<Terrain>.Instance.IsInProjectileBounds(transform.position))
             {
                 if (_outBoundaryDelegate != null)
                 {

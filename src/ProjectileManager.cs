@@ -184,7 +184,7 @@ public class ProjectileManager : MonoBehaviour, EventSystem.Listener
     {
         yield return null;
         projectile.DespawnEffect();
-        DestroyImmediate(projectile);
+        DestroyImmediate(projectile.gameObject);
     }
 
 #endregion

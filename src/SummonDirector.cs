@@ -31,8 +31,10 @@ public class SummonDirector : Singleton<SummonDirector> {
 
     public void StartDirection(int summonerKey, int igrasKey)
     {
-        // Keeps the current volume so that StopDirection can restore it after muting.
-        _musicVolume = GameSoundManager.Instance.GetMusicVolume();
+        // Keeps the current volume so that StopDirection can restore it after muting; a cutscene
+        // still on screen has already muted it.
+        if (_effect == null)
+            _musicVolume = GameSoundManager.Instance.GetMusicVolume();
         GameSoundManager.Instance.SetMusicVolume(0f);
         _audioObj = GameSoundManager.Instance.PlaySFX(GameSoundManager.GameSound.summon, 1f, 0f, false);
 
@@ -58,6 +60,7 @@ public class SummonDirector : Singleton<SummonDirector> {
         {
             Debug.LogError("Effect_Summon prefab not found");
             StopDirection();
+            return;
         }
 
         StartCoroutine(CheckingCancel());

@@ -86,6 +86,7 @@ public class UIInventoryIgras : MonoBehaviour
 
             if (card_data.remain_time > 0)
             {
+                label_remain_time.gameObject.SetActive(true);
                 label_remain_time.text = card_data.remain_time_string;
             }
             else

@@ -370,6 +370,7 @@ public class UIRegisterCardPlayer : MonoBehaviour
 			CYVATIX.TBL.Table_Item.Data.Values tableItem = (cardinfo != null) ? CYVATIX.TBL.Table_Item.Data.GetItem(cardinfo._tableKey) : null;
             this.ShowRegisterCard(cardinfo, tableItem != null ? tableItem._grade : 3);
 			if (cardinfo != null) {
+				LeanTween.moveLocalX(card_slots[0].gameObject, (hide_direction == HideDirection.Left ? 44f : 54f), 1f).setEase(LeanTweenType.easeInOutSine);
 				this.card_slots [0].SetShown ();
 			}
             // Only this case reads max_card_slot. When it is zero, all five skill steps are

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Linq;
 
 using CYVATIX.TBL;
 using static CYVATIX.TBL.Table_Enum;
@@ -49,7 +50,7 @@ public class UISingleBattle : Panel_Base
 			if ( v._default_card == 0 )
 				list_defaultIgras.Add(v._key);
 		}
-		list_defaultIgras.Sort((a,b)=>{return 1-2*Random.Range(0,2);});
+		list_defaultIgras = list_defaultIgras.OrderBy(key => Random.Range(0, int.MaxValue)).ToList();
 
 		for (int i=0; i<3; ++i)
 		{

@@ -1,7 +1,7 @@
 /*
  * Shows a skill-name image over a fighter on the HUD. Init loads the image, restarts its tweens
  * and places it by projecting the target's world position through the game camera onto the HUD
- * camera. When following is set, Update repeats that placement every frame.
+ * camera. When following is set, Update repeats that placement every frame while the target exists.
  */
 using UnityEngine;
 using CYVATIX.TBL;
@@ -52,7 +52,7 @@ public class UISkillName : MonoBehaviour
 
     void Update()
     {
-        if (_following)
+        if (_following && _target)
         {
             Update_Position();
         }

@@ -2,7 +2,7 @@
  * Shows an attack-type icon over a fighter. Init hides all four icons, turns on the one that
  * matches the attack type, restarts its tweens and places it by projecting the target's position
  * from the game camera to the HUD camera. When following is set, Update keeps placing it each
- * frame. Awake also hides every icon, so a fresh instance shows none until Init runs.
+ * frame while the target exists. Awake also hides every icon, so a fresh instance shows none until Init runs.
  */
 using UnityEngine;
 using CYVATIX.TBL;
@@ -102,7 +102,7 @@ public class UISkillType : MonoBehaviour
 
     void Update()
     {
-        if (_following)
+        if (_following && _target)
         {
             Update_Position();
         }

@@ -70,7 +70,7 @@ public class WebAgent : MonoSingleton<WebAgent>
 
 				sbParam.Append(p.Key);
 				sbParam.Append("=");
-				sbParam.Append(p.Value);
+				sbParam.Append(Uri.EscapeDataString(Convert.ToString(p.Value)));
 			}
 
 			return sbParam.ToString();
@@ -185,6 +185,7 @@ public class WebAgent : MonoSingleton<WebAgent>
 				sb.Append(buffer, 0, ct);
 			}
 			string resultData = sb.ToString();
+			_LoadResult.Dispose();
 			var splitResult = resultData.Split(new char[] { '&' }, 2);
 			string resultCode = splitResult[0];
 

@@ -121,7 +121,7 @@ public class BattleTests
         string[] looks = Looks(Battle(Play.NewPlayer(), Steps(Mode(false, false), Cards(S, 1001, 0).Take(4).ToArray(), new[] { "card Skill 20011", "wait 2", "look",
             "card off", "wait 1", "press UICardSlot.Click_Delete", "look", "card Skill 20012", "wait 1", "look" })));
         Assert.Contains("label_desc: Register the 2nd skill card.", looks[1]);
-        Assert.Matches("card_slots0 \\[UICardSlot\\]\n +sprite_bg: sprite:none\n +card_slots1 \\[UICardSlot\\]\n +sprite_bg: sprite:Item_Slot\n +button_delete\n +UITexture: texture:skill_20011", looks[1]);
+        Assert.Matches("card_slots0 \\[UICardSlot\\]\n +sprite_bg: sprite:none\n +UITexture: texture:none\n +card_slots1 \\[UICardSlot\\]\n +sprite_bg: sprite:Item_Slot\n +button_delete\n +UITexture: texture:skill_20011", looks[1]);
         Assert.Contains("label_desc: Register the 1st skill card.", looks[2]);
         Assert.DoesNotContain("skill_20011", looks[2]);
         Assert.Contains("UITexture: texture:skill_20012", looks[3]);
@@ -197,6 +197,22 @@ public class BattleTests
         string result = Result(Battle(Play.NewPlayer(), Steps(Mode(false, true), Cards(F, 1001, 0, 20012, 20015), Cards(F, 1003, 0, 20032), new[] { Skip }, Watch(25))));
         Assert.Contains("sprite_draw", result);
         Assert.DoesNotContain("Result_Win_Title", result);
+        // Aqua and Volt charging on the cave both fall in round 4, with different Hp below zero: a draw too.
+        string both = Result(Battle(Play.NewPlayer(), Steps(Mode(false, true), Cards(F, 1002, 0, 20021), Cards(F, 1003, 0, 20031), new[] { "card Map 4" }, Watch(35))));
+        Assert.Contains("sprite_draw: sprite:", both);
+        Assert.DoesNotMatch("sprite_win_effect[01]:", both);
+    }
+
+    // A steal with nothing to take fails and shows nothing taken; a projectile that misses is removed with its object.
+    [Fact]
+    public void FailedStealAndMissedProjectilesLeaveNothingBehind()
+    {
+        string[] looks = Looks(Battle(Play.NewPlayer(), Steps(Mode(false, true), Cards(F, 1001, 10017, 20014), Cards(F, 1002, 0, 20023), new[] { Skip },
+            Enumerable.Range(0, 100).SelectMany(_ => new[] { "wait 0.1", "look" }).ToArray(), Watch(25))));
+        Assert.Contains(looks, l => l.Contains("_stealEffectTexture_1"));
+        Assert.DoesNotContain(looks, l => l.Contains("_stealedBuffIcons_2"));
+        Assert.Contains(looks, l => l.Contains("[Projectile]"));
+        Assert.DoesNotContain("projectile_", looks.Last());
     }
 
     // Damage is Att - Def split over the skill's hits; Charge beats Counter, whose fighter deals nothing.

@@ -28,6 +28,10 @@ public class CharacterTests
         Assert.Contains("inputName: input:\n", looks[2]);
         Assert.Contains("A summoner as brave as fire", looks[3]);
         Assert.Contains("[Panel_Intro]", looks[4]);
+        // A first start on a Korean phone is in Korean.
+        var korean = new System.Collections.Generic.Dictionary<string, string> { ["LANG"] = "ko_KR.UTF-8" };
+        Assert.Contains("물처럼 침착한 소환사", Play.Run(Play.NewDevice(), korean, "press Panel_Intro.Click_TapToPlay",
+            "press Panel_Login.Click_GuestLogin", "wait 1", "press Panel_SelectCharacter.Click_Character1", "look"));
     }
 
     // The name is checked stripped of spaces and symbols; a refused one is cleared.
@@ -49,7 +53,8 @@ public class CharacterTests
     public void CompleteNeedsACheckedNameThenGivesStarterIgrasAndLobby()
     {
         string device = NewGuest();
-        string name = "C" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
+        // The name's base64 holds a '+', which reaches the server only escaped.
+        string name = "꿈" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
         string screen = Play.Run(device, Start("press Panel_SelectCharacter.Click_Character0", "type Panel_SelectCharacter.inputName " + name,
             "press Panel_SelectCharacter.Click_Complete", "look", "press Panel_MessageDialog.Click_OK",
             "press Panel_SelectCharacter.Click_VerifyName", "press Panel_MessageDialog.Click_OK", "press Panel_SelectCharacter.Click_Complete",

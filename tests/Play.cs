@@ -39,6 +39,7 @@ public static class Play
         };
         psi.Environment["GAME_SERVER_URL"] = Server.BaseUrl + "jungle/api/";
         psi.Environment["GAME_DATA_DIR"] = device;
+        psi.Environment["LANG"] = "C.UTF-8";
         if (env != null) foreach (var pair in env) psi.Environment[pair.Key] = pair.Value;
         using (Process p = Process.Start(psi))
         {

@@ -75,14 +75,14 @@ namespace GameServer
             }
         }
 
-        // The agent appends its values unescaped, so '+' in base64 must stay '+'.
+        // The query is form-decoded, as a web server does: '+' reads as a space.
         string Request(string api, string query)
         {
             var q = new Dictionary<string, string>();
             foreach (string pair in query.Split('&', StringSplitOptions.RemoveEmptyEntries))
             {
                 string[] kv = pair.Split('=', 2);
-                q[Uri.UnescapeDataString(kv[0])] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1]) : "";
+                q[WebUtility.UrlDecode(kv[0])] = kv.Length > 1 ? WebUtility.UrlDecode(kv[1]) : "";
             }
             try
             {

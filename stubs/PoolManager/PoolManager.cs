@@ -31,7 +31,7 @@ namespace PathologicalGames
         public PrefabPool(Transform prefab) { this.prefab = prefab; }
     }
 
-    public class SpawnPool : MonoBehaviour
+    public class SpawnPool : MonoBehaviour, IEnumerable<Transform>
     {
         readonly List<Transform> spawned = new List<Transform>();
         readonly List<Transform> despawned = new List<Transform>();
@@ -61,5 +61,8 @@ namespace PathologicalGames
         }
         public void Despawn(Transform t, float seconds) { Engine.Later(seconds, () => { if (t) Despawn(t); }); }
         public void DespawnAll() { foreach (var t in spawned.ToArray()) if (t) Despawn(t); }
+        /// <summary>The spawned instances.</summary>
+        public IEnumerator<Transform> GetEnumerator() { return ((IEnumerable<Transform>)spawned.ToArray()).GetEnumerator(); }
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 }

@@ -18,6 +18,7 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
 
         public void SetParent(Transform p) { SetParent(p, true); }
+        public void DetachChildren() { foreach (Transform child in children.ToArray()) child.SetParent(null, true); }
         internal void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == _parent) return;
