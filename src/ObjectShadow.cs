@@ -19,8 +19,7 @@ public class ObjectShadow : MonoBehaviour
         //그림자 복제 생성
         GameObject shadow = Object.Instantiate((smr!=null)?smr.gameObject:mr.gameObject);
         shadow.name = "Shadow";
-        if (shadow.GetComponent<ObjectShadow>())
-            Destroy(shadow.GetComponent<ObjectShadow>());
+        Destroy(shadow.GetComponent<ObjectShadow>());
         shadow.transform.SetParent((smr != null) ? smr.gameObject.transform : mr.gameObject.transform);
 
         //부모는 몸체와 똑같이
