@@ -1,4 +1,4 @@
-// Issues 7 and 8: a battle from the Battle tab (mode, opponent, card registration, battlefield)
+// A battle from the Battle tab (mode, opponent, card registration, battlefield)
 // through its rounds to the result screen, and the single battle's record on the server.
 using System.Collections.Generic;
 using System.IO;
@@ -41,7 +41,7 @@ public class BattleTests
 
     static string Stat(string screen) => Regex.Matches(screen, "labelBettleStat: .*").Last().Value;
 
-    // Job 1 (issue 7): the mode menus.
+    // The mode menus.
     [Fact]
     public void ModeChoiceMovesBetweenTheMenus()
     {
@@ -54,7 +54,7 @@ public class BattleTests
         Assert.Contains("[UISingleBattle]", looks[4]);
     }
 
-    // Job 2 (issue 7): three opponents, dealt again, one needed to start.
+    // Three opponents, dealt again, one needed to start.
     [Fact]
     public void SingleBattleOffersThreeOpponentsAndNeedsOne()
     {
@@ -67,7 +67,7 @@ public class BattleTests
         Assert.Contains("[Panel_RegisterCards_SingleBattle]", looks[4]);
     }
 
-    // Job 3 (issue 7): cards shown or picked from the inventory; then the battlefield step; cancel goes home.
+    // Cards shown or picked from the inventory; then the battlefield step; cancel goes home.
     [Fact]
     public void SingleRegistrationByCardAndInventoryReachesTheBattlefield()
     {
@@ -83,7 +83,7 @@ public class BattleTests
         Assert.Contains("[Panel_LobbyCharacter]", Looks(home).Last());
     }
 
-    // Job 4 (issue 7): 1P then 2P; random skills ask for the Igras and the item only.
+    // 1P then 2P; random skills ask for the Igras and the item only.
     [Fact]
     public void FriendRegistrationOneThenTwoAndRandomModeAsksNoSkills()
     {
@@ -97,7 +97,7 @@ public class BattleTests
         Assert.DoesNotContain("skill card", screen);
     }
 
-    // Job 5 (issue 7), job 4 (issue 8): the map card loads that map, the battle starts; the map button switches views.
+    // The map card loads that map, the battle starts; the map button switches views.
     [Fact]
     public void MapCardLoadsTheMapAndTheBattleStartsAndTheMapButtonSwitches()
     {
@@ -128,7 +128,7 @@ public class BattleTests
         Assert.Contains("label_desc: Register the 2nd skill card.", looks[3]);
     }
 
-    // Job 1 (issue 8): a single battle runs to its result; the server records it; the lobby shows the counts.
+    // A single battle runs to its result; the server records it; the lobby shows the counts.
     [Fact]
     public void SingleBattleRunsToAResultThatTheServerRecords()
     {
@@ -156,7 +156,7 @@ public class BattleTests
         Assert.DoesNotContain("\"card_count\":1", item);
     }
 
-    // Job 2 (issue 8): with random skills a tap fills a fighter's gauge, spent on its next round.
+    // With random skills a tap fills a fighter's gauge, spent on its next round.
     [Fact]
     public void RandomSkillTapsFillTheGaugeForADoubleRound()
     {
@@ -167,7 +167,7 @@ public class BattleTests
         Assert.Contains(looks.Skip(3), l => Regex.IsMatch(l, "(?m)^( *)igras_1 \\[Igras.*\n(\\1 .*\n)*?\\1 +ef_1basic_fullgauge"));
     }
 
-    // Job 3 (issue 8): friend battles in both modes run to a result and send nothing to the server.
+    // Friend battles in both modes run to a result and send nothing to the server.
     [Fact]
     public void FriendBattlesInBothModesEndWithoutAServerRecord()
     {
@@ -179,7 +179,7 @@ public class BattleTests
         Assert.Equal("labelBettleStat: 0 승 0 패", Stat(random));
     }
 
-    // Job 5 (issue 8): the result screen's retry, and the lobby after 10 s by itself (the lobby button's call).
+    // The result screen's retry, and the lobby after 10 s by itself (the lobby button's call).
     [Fact]
     public void ResultScreenButtonsAndTheReturnToTheLobby()
     {
@@ -190,7 +190,7 @@ public class BattleTests
         Assert.Contains("[Panel_LobbyCharacter]", looks[2]);
     }
 
-    // Job 6 (issue 8): fighters that cannot hurt each other end in the forced draw of round 5.
+    // Fighters that cannot hurt each other end in the forced draw of round 5.
     [Fact]
     public void CounterAgainstCounterEndsInTheForcedDraw()
     {

@@ -1,4 +1,4 @@
-// Issue 6: printed cards shown to the AR camera are registered into the inventory (Scene_ScanCard),
+// Printed cards shown to the AR camera are registered into the inventory (Scene_ScanCard),
 // and bring up their Igras in the summon-card scene (Scene_SummonCard).
 using Xunit;
 

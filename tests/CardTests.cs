@@ -1,4 +1,4 @@
-// Issue 5: the inventory and card details, the bible and the card store. Cards are put in or used
+// The inventory and card details, the bible and the card store. Cards are put in or used
 // up on the server as a scan or a battle would, through its own calls.
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Issue 3: choosing a summoner, the name rules and the creation of the character.
+// Choosing a summoner, the name rules and the creation of the character.
 using Xunit;
 
 public class CharacterTests

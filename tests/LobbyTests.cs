@@ -1,4 +1,4 @@
-// Issue 4: the lobby's profile, ranking, notices, popup notice, options, mail, guide, tabs, resume
+// The lobby's profile, ranking, notices, popup notice, options, mail, guide, tabs, resume
 // and the loss of the session.
 using System;
 using System.Collections.Generic;

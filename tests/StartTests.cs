@@ -1,4 +1,4 @@
-// Issue 2: the game starts on the stand-ins, a player logs in (guest, Google, automatically), an
+// The game starts on the stand-ins, a player logs in (guest, Google, automatically), an
 // unreachable server ends in the code's message, and the tables keep their rows.
 using System.Collections.Generic;
 using System.IO;

@@ -1,7 +1,7 @@
 // Stand-in for the Unity player's runtime: the frame loop on a fixed simulated time step, the
 // behaviours' messages, coroutines, delayed calls, deferred destruction, scene loading by name,
 // Instantiate, and the scene/prefab content stand-in (serialized fields still null are filled
-// with placeholders, see DESIGN.md; an array gets the length that the game's layout gives it in
+// with placeholders; an array gets the length that the game's layout gives it in
 // Resources/ArrayLengths.txt, else PlaceholderCount elements).
 using System;
 using System.Collections;
