@@ -439,7 +439,7 @@ public class BattleManager : Singleton<BattleManager>, EventSystem.Listener {
     {
         if (_summonersParentObj == null)
         {
-            if (_listIgrasSummonor.Count == 2)
+            if (_listIgrasSummonor.Count == (int)GlobalDefines.ePlayerType.Max)
             {
                 InitSummoners(_listIgrasSummonor.ToArray());
             }
@@ -521,7 +521,7 @@ public class BattleManager : Singleton<BattleManager>, EventSystem.Listener {
 
     private void InitIgrasWithRandomSkill(List<IgrasInfo> igrasInfos)
     {
-        if (igrasInfos.Count != 2)
+        if (igrasInfos.Count != (int)GlobalDefines.ePlayerType.Max)
             return;
 
         CYVATIX.TBL.Table_Igras.Data.Values[] igrasTables = new CYVATIX.TBL.Table_Igras.Data.Values[2]
@@ -540,7 +540,7 @@ public class BattleManager : Singleton<BattleManager>, EventSystem.Listener {
                 new List<int>()
             };
 
-            for (int j = 0; j < 2; ++j)
+            for (int j = 0; j < (int)GlobalDefines.ePlayerType.Max; ++j)
             {
                 List<int> allSkillList = new List<int>();
                 for (int i = 0; i < igrasTables[j]._skills.Length; ++i)
@@ -619,7 +619,7 @@ public class BattleManager : Singleton<BattleManager>, EventSystem.Listener {
         igrasObj.transform.SetParent(igrasParent);
 
         CYVATIX.TBL.Table_Summoner.Data.Values summonerTable = null;
-        if (_listIgrasSummonor.Count == 2)
+        if (_listIgrasSummonor.Count == (int)GlobalDefines.ePlayerType.Max)
             summonerTable = _listIgrasSummonor[(int)playerType].summoner;
 
         if (summonerTable == null)
@@ -635,7 +635,7 @@ public class BattleManager : Singleton<BattleManager>, EventSystem.Listener {
     {
         if (_igrasParentObj == null)
         {
-            if (_listIgras.Count == 2)
+            if (_listIgras.Count == (int)GlobalDefines.ePlayerType.Max)
             {
                 if (GenericSingleton<GamePlayer>.Instance.player_battle_type == GlobalDefines.eBattleType.RandomSkill_Single || GenericSingleton<GamePlayer>.Instance.player_battle_type == GlobalDefines.eBattleType.RandomSkill_WithFriend)
                 {

@@ -17,7 +17,7 @@ public class BattleRoundEndChecker : MonoBehaviour
 
     public void CheckingStart(GlobalDefines.eActionType[] actionTypes)
     {
-        if (actionTypes.Length != 2)
+        if (actionTypes.Length != (int)GlobalDefines.ePlayerType.Max)
             return;
 
         StopAllCoroutines();

@@ -4,10 +4,10 @@ using CYVATIX.TBL;
 
 public class BattleState_Battle : FSMState<GlobalDefines.eFSM_Battle_State>
 {
-    private int[] _damage = new int[2];
-    private int[] _calculatedDamage = new int[2];
-    private int[] _attackCount = new int[2];
-    private int[] _attackedCount = new int[2];
+    private int[] _damage = new int[(int)GlobalDefines.ePlayerType.Max];
+    private int[] _calculatedDamage = new int[(int)GlobalDefines.ePlayerType.Max];
+    private int[] _attackCount = new int[(int)GlobalDefines.ePlayerType.Max];
+    private int[] _attackedCount = new int[(int)GlobalDefines.ePlayerType.Max];
     
     public override void Enter(object param1, object param2, object param3)
     {

@@ -131,7 +131,7 @@ namespace GlobalDefines
         Lobby,
     }
 
-    /// <summary>Bronze, Silver and Gold are 0, 1 and 2: card grades 3, 4 and 5 are cast to them; R, SR and SSR name the same frames.</summary>
+    /// <summary>Bronze, Silver and Gold are 0, 1 and 2, the frames of card grades 3, 4 and 5; R, SR and SSR name the same frames.</summary>
     public enum eCardFrameType
     {
         Bronze = 0,

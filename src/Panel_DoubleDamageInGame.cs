@@ -76,9 +76,8 @@ public class Panel_DoubleDamageInGame : MonoBehaviour, EventSystem.Listener
     {
         while (true)
         {
-            // Runs for player types from _1 while their int value is below 2. A type whose index
-            // has no configured gauge is skipped.
-            for (var playerType = GlobalDefines.ePlayerType._1; (int)playerType < 2; ++playerType)
+            // Runs for every player type. A type whose index has no configured gauge is skipped.
+            for (var playerType = GlobalDefines.ePlayerType._1; playerType < GlobalDefines.ePlayerType.Max; ++playerType)
             {
                 if ((int)playerType >= _gauges.Length)
                     continue;

@@ -146,7 +146,7 @@ public class Panel_Hud : Panel_Base, EventSystem.Listener
             int damage = msgShowCharDamaged.pBeforeHp - msgShowCharDamaged.pAfterHp;
             var igrasTransform = BattleManager.Instance.GetIgras(msgShowCharDamaged.pPlayerType).transform;
 
-            UIDamageSpawner.Instance.Spawn(igrasTransform, (UIDamage.DamageFontType)(msgShowCharDamaged.pPlayerType == GlobalDefines.ePlayerType._1 ? 1 : 0), damage);
+            UIDamageSpawner.Instance.Spawn(igrasTransform, msgShowCharDamaged.pPlayerType == GlobalDefines.ePlayerType._1 ? UIDamage.DamageFontType.Me : UIDamage.DamageFontType.Enemy, damage);
         }
     }
 

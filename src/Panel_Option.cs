@@ -182,7 +182,7 @@ public class Panel_Option : Panel_Base
         checkbox_background_sound_off.SetActive(false);
         checkbox_background_sound_on.SetActive(true);
 
-        GameOption.musicVolume = 30;
+        GameOption.musicVolume = GameOption.init_musicVolume;
         GameSoundManager.Instance.ChangeMusicVolume();
     }
 
@@ -204,7 +204,7 @@ public class Panel_Option : Panel_Base
         checkbox_effect_sound_off.SetActive(false);
         checkbox_effect_sound_on.SetActive(true);
 
-        GameOption.soundVolume = 50;
+        GameOption.soundVolume = GameOption.init_soundVolume;
         GameSoundManager.Instance.ChangeEffectVolume();
     }
 

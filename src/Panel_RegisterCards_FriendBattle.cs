@@ -791,7 +791,7 @@ public class Panel_RegisterCards_FriendBattle : Panel_Base
                          GenericSingleton<GamePlayer>.Instance.GetSkillCardCount(item._consume_card_id).ToString(),
                          GenericSingleton<GamePlayer>.Instance.GetSkillCard(item._consume_card_id).remain_time_string, 
                          GameManagerContainer.Instance.ResourceManager.LoadIgrasSkillCard(item._icon),
-                         (GlobalDefines.eCardFrameType)((item._grade == 5) ? 2 : ((item._grade == 4) ? 1 : 0)),
+                         item._grade == 5 ? GlobalDefines.eCardFrameType.SSR : item._grade == 4 ? GlobalDefines.eCardFrameType.SR : GlobalDefines.eCardFrameType.R,
                          eventClickSkillCard);
                     }
                 }
@@ -921,7 +921,7 @@ public class Panel_RegisterCards_FriendBattle : Panel_Base
              GenericSingleton<GamePlayer>.Instance.GetIgrasCardCount(item._key).ToString(),
              GenericSingleton<GamePlayer>.Instance.GetIgrasCard(item._key).remain_time_string, 
              GameManagerContainer.Instance.ResourceManager.LoadIgrasBible(item._icon.ToString()),
-             (GlobalDefines.eCardFrameType)((item._grade == 5) ? 2 : ((item._grade == 4) ? 1 : 0)),
+             item._grade == 5 ? GlobalDefines.eCardFrameType.SSR : item._grade == 4 ? GlobalDefines.eCardFrameType.SR : GlobalDefines.eCardFrameType.R,
              eventClickIgrasCard);
         }
 

@@ -74,7 +74,7 @@ public class Summoner : MonoBehaviour
         _fsm.ChangeState(GlobalDefines.eFSM_Summoner_State.Idle);
 
         transform.position = NativeSingleton<Terrain>.Instance.GetIgrasStartPosition(_playerType);
-        Vector3 targetPos = NativeSingleton<Terrain>.Instance.GetIgrasStartPosition((int)_playerType == 0 ? GlobalDefines.ePlayerType._2 : GlobalDefines.ePlayerType._1);
+        Vector3 targetPos = NativeSingleton<Terrain>.Instance.GetIgrasStartPosition(_playerType == GlobalDefines.ePlayerType._1 ? GlobalDefines.ePlayerType._2 : GlobalDefines.ePlayerType._1);
         transform.localEulerAngles = NativeSingleton<Terrain>.Instance.GetDirection(transform.position, targetPos);
 
         _weapon = GetComponentInChildren<SummonerWeapon>();
@@ -87,7 +87,7 @@ public class Summoner : MonoBehaviour
     public void MoveByIgras()
     {
         transform.position = NativeSingleton<Terrain>.Instance.GetIgrasStartPosition(_playerType);
-        transform.position += (int)_playerType == 0 ? new Vector3(-2.5f, 0, -1.5f) : new Vector3(2.5f, 0, 1.5f);
+        transform.position += _playerType == GlobalDefines.ePlayerType._1 ? new Vector3(-2.5f, 0, -1.5f) : new Vector3(2.5f, 0, 1.5f);
         Vector3 targetPos = NativeSingleton<Terrain>.Instance.GetIgrasStartPosition(_playerType);
         transform.localEulerAngles = NativeSingleton<Terrain>.Instance.GetDirection(transform.position, targetPos);
     }

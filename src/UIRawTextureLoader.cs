@@ -20,11 +20,9 @@ public class UIRawTextureLoader : MonoBehaviour
 
 	void Start ()
 	{
-		for(int i = 0; i < 3; i++)
+		for(int i = 0; i < (int)eTextureName.Max; i++)
 		{
-			string textureName = ((eTextureName)i).ToString();
-
-			listTexture.Add(GameManagerContainer.Instance.ResourceManager.LoadTexture(textureName));
+			listTexture.Add(GameManagerContainer.Instance.ResourceManager.LoadTexture(((eTextureName)i).ToString()));
 		}
 
 		TextureChange(textureName);

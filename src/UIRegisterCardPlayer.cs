@@ -376,7 +376,7 @@ public class UIRegisterCardPlayer : MonoBehaviour
             // Only this case reads max_card_slot. When it is zero, all five skill steps are
             // skipped and the step goes from Item straight to Finish. Otherwise the skill steps
             // below always run on to SkillCard5 and then Finish.
-            if (BattleManager.Instance.max_card_slot == 0f)
+            if (BattleManager.Instance.max_card_slot == 0)
             {
                 this.step = GlobalDefines.eRegisterCardStep.Finish;
             }
