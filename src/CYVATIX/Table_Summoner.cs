@@ -68,9 +68,9 @@ namespace CYVATIX
                 /// </summary>
                 public static Values GetItem(int key)
                 {
-                    if (_map.ContainsKey((int)key))
+                    if (_map.ContainsKey(key))
                     {
-                        return _map[(int)key];
+                        return _map[key];
                     }
 
                     return null;
@@ -155,7 +155,7 @@ namespace CYVATIX
 
                         // The count prefix tells ReadTbl how many records follow. An empty table
                         // writes only these four bytes.
-                        writer.Write(Convert.ToInt32(TBL.Table_Summoner.Data._list.Count));
+                        writer.Write(TBL.Table_Summoner.Data._list.Count);
 
                         foreach (Table_Summoner.Data.Values val in TBL.Table_Summoner.Data._list)
                         {

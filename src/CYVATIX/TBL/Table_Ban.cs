@@ -106,7 +106,7 @@ namespace CYVATIX
                     MemoryStream ms = new MemoryStream();
                     BinaryWriter writer = new BinaryWriter(ms);
 
-                    writer.Write(Convert.ToInt32(TBL.Table_Ban.Data._list.Count));
+                    writer.Write(TBL.Table_Ban.Data._list.Count);
 
                     foreach (Table_Ban.Data.Values val in TBL.Table_Ban.Data._list)
                     {

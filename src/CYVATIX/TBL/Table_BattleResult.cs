@@ -111,7 +111,7 @@ namespace CYVATIX
                     MemoryStream ms = new MemoryStream();
                     BinaryWriter writer = new BinaryWriter(ms);
 
-                    writer.Write(Convert.ToInt32(TBL.Table_BattleResult.Data._list.Count));
+                    writer.Write(TBL.Table_BattleResult.Data._list.Count);
 
                     foreach (Table_BattleResult.Data.Values val in TBL.Table_BattleResult.Data._list)
                     {

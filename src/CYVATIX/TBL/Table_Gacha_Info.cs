@@ -128,7 +128,7 @@ namespace CYVATIX.TBL {
 
                     // The order here must match the reads in ReadTbl field for field, or the file
                     // cannot be loaded back.
-                    bw.Write(Convert.ToInt32(Data._list.Count));
+                    bw.Write(Data._list.Count);
                     foreach (Data.Values values in Data._list) {
                         bw.Write(values._key);
                         bw.Write(values._card_type);

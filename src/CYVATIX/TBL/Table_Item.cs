@@ -111,25 +111,25 @@ namespace CYVATIX.TBL
 				{
 					Data.Values values = new Data.Values();
 
-					values._key = (System.Int32)reader.ReadInt32();
-					values._card_cash = (System.Int32)reader.ReadInt32();
-					values._card_gold = (System.Int32)reader.ReadInt32();
-					values._quantity = (System.Int32)reader.ReadInt32();
+					values._key = reader.ReadInt32();
+					values._card_cash = reader.ReadInt32();
+					values._card_gold = reader.ReadInt32();
+					values._quantity = reader.ReadInt32();
 					// Here _grade is read after _quantity and before _default_card, an order the
 					// writer repeats. Moving one side without the other shifts every later field.
-					values._grade = (System.Int32)reader.ReadInt32();
-					values._default_card = (System.Int32)reader.ReadInt32();
-					values._name = (System.Int32)reader.ReadInt32();
-					values._Desc = (System.Int32)reader.ReadInt32();
-					values._icon = (System.String)reader.ReadString();
+					values._grade = reader.ReadInt32();
+					values._default_card = reader.ReadInt32();
+					values._name = reader.ReadInt32();
+					values._Desc = reader.ReadInt32();
+					values._icon = reader.ReadString();
 					// Cast from Int16 without checking that the enum has that member.
 					values._itemEffectType = (Table_Enum.eItemEffectType)reader.ReadInt16();
 					values._target = (Table_Enum.eTargetType)reader.ReadInt16();
-					values._durationTurn = (System.Int32)reader.ReadInt32();
-					values._value = (System.Int32)reader.ReadInt32();
-					values._effect = (System.String)reader.ReadString();
-					values._sound = (System.String)reader.ReadString();
-					values._cardPrint_value = (System.Int32)reader.ReadInt32();
+					values._durationTurn = reader.ReadInt32();
+					values._value = reader.ReadInt32();
+					values._effect = reader.ReadString();
+					values._sound = reader.ReadString();
+					values._cardPrint_value = reader.ReadInt32();
 
 					Data._list.Add(values);
 					Data._map.Add(values._key, values);
@@ -146,27 +146,27 @@ namespace CYVATIX.TBL
 					MemoryStream memoryStream = new MemoryStream();
 					BinaryWriter writer = new BinaryWriter(memoryStream);
 					// The Int32 row count that the reader's first ReadInt32 expects.
-					writer.Write(Convert.ToInt32(Data._list.Count));
+					writer.Write(Data._list.Count);
 
 					foreach (Table_Item.Data.Values values in Data._list)
 					{
 						{
-							writer.Write((System.Int32)values._key);
-							writer.Write((System.Int32)values._card_cash);
-							writer.Write((System.Int32)values._card_gold);
-							writer.Write((System.Int32)values._quantity);
-							writer.Write((System.Int32)values._grade);
-							writer.Write((System.Int32)values._default_card);
-							writer.Write((System.Int32)values._name);
-							writer.Write((System.Int32)values._Desc);
-							writer.Write((System.String)values._icon);
+							writer.Write(values._key);
+							writer.Write(values._card_cash);
+							writer.Write(values._card_gold);
+							writer.Write(values._quantity);
+							writer.Write(values._grade);
+							writer.Write(values._default_card);
+							writer.Write(values._name);
+							writer.Write(values._Desc);
+							writer.Write(values._icon);
 							writer.Write((System.Int16)values._itemEffectType);
 							writer.Write((System.Int16)values._target);
-							writer.Write((System.Int32)values._durationTurn);
-							writer.Write((System.Int32)values._value);
-							writer.Write((System.String)values._effect);
-							writer.Write((System.String)values._sound);
-							writer.Write((System.Int32)values._cardPrint_value);
+							writer.Write(values._durationTurn);
+							writer.Write(values._value);
+							writer.Write(values._effect);
+							writer.Write(values._sound);
+							writer.Write(values._cardPrint_value);
 						}
 					}
 

@@ -102,19 +102,19 @@ namespace CYVATIX.TBL
 				{
 					Data.Values values = new Data.Values();
 
-					values._key = (System.Int32)reader.ReadInt32();
+					values._key = reader.ReadInt32();
                     // The second field in every row. The enum cast accepts any Int16, whether or
                     // not it names a member.
                     values._groundAttribute = (Table_Enum.eMapAttributeGroundType)reader.ReadInt16();
-					values._icon = (System.String)reader.ReadString();
-					values._amb = (System.String)reader.ReadString();
-					values._bgm = (System.String)reader.ReadString();
-					values._model1 = (System.String)reader.ReadString();
-					values._model2 = (System.String)reader.ReadString();
+					values._icon = reader.ReadString();
+					values._amb = reader.ReadString();
+					values._bgm = reader.ReadString();
+					values._model1 = reader.ReadString();
+					values._model2 = reader.ReadString();
 					// Three 4-byte floats close each row.
-					values._width = (System.Single)reader.ReadSingle();
-					values._height = (System.Single)reader.ReadSingle();
-					values._characterGap = (System.Single)reader.ReadSingle();
+					values._width = reader.ReadSingle();
+					values._height = reader.ReadSingle();
+					values._characterGap = reader.ReadSingle();
 
 					Data._list.Add(values);
 					Data._map.Add(values._key, values);
@@ -130,21 +130,21 @@ namespace CYVATIX.TBL
 				{
 					MemoryStream memoryStream = new MemoryStream();
 					BinaryWriter writer = new BinaryWriter(memoryStream);
-					writer.Write(Convert.ToInt32(Data._list.Count));
+					writer.Write(Data._list.Count);
 
 					foreach (Table_Map.Data.Values values in Data._list)
 					{
 						{
-							writer.Write((System.Int32)values._key);
+							writer.Write(values._key);
                             writer.Write((System.Int16)values._groundAttribute);
-							writer.Write((System.String)values._icon);
-							writer.Write((System.String)values._amb);
-							writer.Write((System.String)values._bgm);
-							writer.Write((System.String)values._model1);
-							writer.Write((System.String)values._model2);
-							writer.Write((System.Single)values._width);
-							writer.Write((System.Single)values._height);
-							writer.Write((System.Single)values._characterGap);
+							writer.Write(values._icon);
+							writer.Write(values._amb);
+							writer.Write(values._bgm);
+							writer.Write(values._model1);
+							writer.Write(values._model2);
+							writer.Write(values._width);
+							writer.Write(values._height);
+							writer.Write(values._characterGap);
 						}
 					}
 

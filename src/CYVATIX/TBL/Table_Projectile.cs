@@ -98,16 +98,16 @@ namespace CYVATIX.TBL
 				{
 					Data.Values values = new Data.Values();
 
-					values._key = (System.Int32)reader.ReadInt32();
+					values._key = reader.ReadInt32();
 					// Strings carry a length prefix, so "fx" is stored as the byte 2 followed by
 					// two bytes.
-					values._effect = (System.String)reader.ReadString();
-					values._speed = (System.Single)reader.ReadSingle();
-					values._attRange = (System.Single)reader.ReadSingle();
+					values._effect = reader.ReadString();
+					values._speed = reader.ReadSingle();
+					values._attRange = reader.ReadSingle();
 					// Any Int16 is accepted as an enum value, defined or not.
 					values._firePosition = (Table_Enum.eIgrasSpecialPositionType)reader.ReadInt16();
-					values._hitEffect = (System.String)reader.ReadString();
-					values._hitSound = (System.String)reader.ReadString();
+					values._hitEffect = reader.ReadString();
+					values._hitSound = reader.ReadString();
 
 					Data._list.Add(values);
 					Data._map.Add(values._key, values);
@@ -123,18 +123,18 @@ namespace CYVATIX.TBL
 				{
 					MemoryStream memoryStream = new MemoryStream();
 					BinaryWriter writer = new BinaryWriter(memoryStream);
-					writer.Write(Convert.ToInt32(Data._list.Count));
+					writer.Write(Data._list.Count);
 
 					foreach (Table_Projectile.Data.Values values in Data._list)
 					{
 						{
-							writer.Write((System.Int32)values._key);
-							writer.Write((System.String)values._effect);
-							writer.Write((System.Single)values._speed);
-							writer.Write((System.Single)values._attRange);
+							writer.Write(values._key);
+							writer.Write(values._effect);
+							writer.Write(values._speed);
+							writer.Write(values._attRange);
 							writer.Write((System.Int16)values._firePosition);
-							writer.Write((System.String)values._hitEffect);
-							writer.Write((System.String)values._hitSound);
+							writer.Write(values._hitEffect);
+							writer.Write(values._hitSound);
 						}
 					}
 

@@ -133,7 +133,7 @@ namespace CYVATIX.TBL
                     BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
 
                     // count
-                    binaryWriter.Write(System.Convert.ToInt32(Data._list.Count));
+                    binaryWriter.Write(Data._list.Count);
 
                     foreach (Data.Values values in Data._list)
                     {
