@@ -145,12 +145,12 @@ public class GameManagerContainer : MonoBehaviour
 
             // The managers are added as components, so they live and are destroyed together with
             // this object.
-            webAgent = this.gameObject.AddComponent<WebAgent>() as WebAgent;
+            webAgent = this.gameObject.AddComponent<WebAgent>();
 
-            _tableManager = gameObject.AddComponent<TableManager>() as TableManager;
-            _resourceManager = gameObject.AddComponent<ResourceManager>() as ResourceManager;
-            _imgTargetDetector = gameObject.AddComponent<ImgTargetDetector>() as ImgTargetDetector;
-            _timeScaler = gameObject.AddComponent<TimeScaler>() as TimeScaler;
+            _tableManager = gameObject.AddComponent<TableManager>();
+            _resourceManager = gameObject.AddComponent<ResourceManager>();
+            _imgTargetDetector = gameObject.AddComponent<ImgTargetDetector>();
+            _timeScaler = gameObject.AddComponent<TimeScaler>();
 
             GenericSingleton<GamePlayer>.Instance.InitGooglePlay();
 

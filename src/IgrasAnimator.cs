@@ -559,7 +559,7 @@ public class IgrasAnimator : MonoBehaviour
 				GameObject prefabGameObj = GameManagerContainer.Instance.ResourceManager.LoadEffectPrefab(effectName);
 				if (prefabGameObj != null)
 				{
-					var inst = Instantiate(prefabGameObj) as GameObject;
+					var inst = Instantiate(prefabGameObj);
 					inst.transform.parent = transform;
 					inst.transform.position = specialPosition ? specialPosition.GetSpecialPos(CYVATIX.TBL.Table_Enum.eIgrasSpecialPositionType._Root) : transform.position;
 					inst.transform.eulerAngles = transform.eulerAngles;
@@ -669,7 +669,7 @@ public class IgrasAnimator : MonoBehaviour
 					GameObject prefabGameObj = GameManagerContainer.Instance.ResourceManager.LoadEffectPrefab(effectName);
 					if (prefabGameObj != null)
 					{
-						var inst = Instantiate(prefabGameObj) as GameObject;
+						var inst = Instantiate(prefabGameObj);
 						inst.transform.parent = transform;
 						inst.transform.position = specialPosition ? specialPosition.GetSpecialPos(CYVATIX.TBL.Table_Enum.eIgrasSpecialPositionType._Root) : transform.position;
 						inst.transform.eulerAngles = transform.eulerAngles;

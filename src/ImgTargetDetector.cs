@@ -225,7 +225,7 @@ public class ImgTargetDetector : MonoBehaviour
 				{
 					if (imgTargetInfo.CardType == GlobalDefines.eImageTargetType.Igras)
 					{
-						GameObject charObj = new GameObject (_detectedImgTarget.transform.name.ToString());
+						GameObject charObj = new GameObject (_detectedImgTarget.transform.name);
 						charObj.transform.SetParent (_detectedImgTarget.transform);
 
 						GameObject go = GameManagerContainer.Instance.ResourceManager.LoadIgras(imgTargetInfo.TableKey, charObj.transform, false, true, false, GlobalDefines.ePlayerType._1);
@@ -241,7 +241,7 @@ public class ImgTargetDetector : MonoBehaviour
 						Table_Skill.Data.Values skillTableInfo = Table_Skill.Data.GetItem(imgTargetInfo.TableKey);
 						if (skillTableInfo == null)
 							continue;
-						GameObject charObj = new GameObject (_detectedImgTarget.transform.name.ToString());
+						GameObject charObj = new GameObject (_detectedImgTarget.transform.name);
 						charObj.transform.SetParent (_detectedImgTarget.transform);
 
 						GameObject go = GameManagerContainer.Instance.ResourceManager.LoadIgras(skillTableInfo._owner, charObj.transform, false, true, false, GlobalDefines.ePlayerType._1);

@@ -196,7 +196,7 @@ public class Panel_BibleDetails : Panel_Base
 		for(int i = 5; i < 7; ++i)
 		{
 			Table_Skill.Data.Values table_skill = Table_Skill.Data.GetItem(list_skills[i]);
-			GameObject go = NGUITools.AddChild(go_table_basic_skills.gameObject, PrefabLoader.GetPrefab("UISkillItemInBible"));
+			GameObject go = NGUITools.AddChild(go_table_basic_skills, PrefabLoader.GetPrefab("UISkillItemInBible"));
 			go.GetComponent<UISkillItemInBible>().show_attack_value = false;
 			go.GetComponent<UISkillItemInBible>().SetItem(table_skill, null);
 			go.GetComponent<UISkillItemInBible>().eventClick = delegate(Table_Skill.Data.Values skill) {
@@ -255,7 +255,7 @@ public class Panel_BibleDetails : Panel_Base
 			GameObject prefabEffect = GameManagerContainer.Instance.ResourceManager.LoadEffectPrefab(effect_name);
 			if(prefabEffect)
 			{
-				GameObject go = Instantiate(prefabEffect) as GameObject;
+				GameObject go = Instantiate(prefabEffect);
 				if(go)
 				{
 					go.transform.SetParent(igrasObj.transform);

@@ -201,7 +201,7 @@ public class Panel_CardDetails_Igras : Panel_Base
 			GameObject prefabEffect = GameManagerContainer.Instance.ResourceManager.LoadEffectPrefab(effect_name);
 			if(prefabEffect)
 			{
-				GameObject go = Instantiate(prefabEffect) as GameObject;
+				GameObject go = Instantiate(prefabEffect);
 				if(go)
 				{
 					go.transform.SetParent(igrasObj.transform);

@@ -70,7 +70,7 @@ public class Panel_LobbyRightMenu : Panel_Base
         ShowLobbyPanel("Panel_Battle");
     }
 
-    public new void Click_Inventory()
+    public void Click_Inventory()
     {
         GameSoundManager.Instance.PlaySFX(GameSoundManager.GameSound.snd_ui_selet_iventory, 1.0f);
         SetSelectedMenuItem(2);

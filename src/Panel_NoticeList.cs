@@ -105,7 +105,7 @@ public class Panel_NoticeList : Panel_Base
         TBNotice[] notice_array = MonoSingleton<GameNoticeManager>.Instance.GetNotice();
         foreach (TBNotice notice in notice_array)
         {
-            GameObject obj = NGUITools.AddChild(grid.gameObject, (GameObject)PrefabLoader.GetPrefab("UINoticeListItem"));
+            GameObject obj = NGUITools.AddChild(grid.gameObject, PrefabLoader.GetPrefab("UINoticeListItem"));
             obj.GetComponent<UINoticeListItem>().notice = notice;
             obj.GetComponent<UINoticeListItem>().eventClick = delegate(TBNotice n)
             {

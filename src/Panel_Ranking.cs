@@ -60,7 +60,7 @@ public class Panel_Ranking : Panel_Base
             foreach (IDictionary<string, object> o in ranks)
             {
                 TBRank rank = new TBRank(o);
-                GameObject go = NGUITools.AddChild(grid.gameObject, (GameObject)PrefabLoader.GetPrefab("UIRankItem"));
+                GameObject go = NGUITools.AddChild(grid.gameObject, PrefabLoader.GetPrefab("UIRankItem"));
                 go.GetComponent<UIRankItem>().SetRankData(rank);
             }
 

@@ -31,7 +31,7 @@ public class Panel_RegisterCard : Panel_Base
 		while(true)
 		{
 			GameObject DetectedImgTarget = GameManagerContainer.Instance.ImgTargetDetector.DetectedCard;
-			ImgTargetInfo cardInfo = (bool)DetectedImgTarget ? DetectedImgTarget.GetComponent<ImgTargetInfo>() : null;
+			ImgTargetInfo cardInfo = DetectedImgTarget ? DetectedImgTarget.GetComponent<ImgTargetInfo>() : null;
 			
 			if (cardInfo)
 			{ 

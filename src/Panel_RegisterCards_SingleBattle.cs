@@ -706,7 +706,7 @@ public class Panel_RegisterCards_SingleBattle : Panel_Base
 				
 				added_cards.Add(skill._consume_card_id);
 				
-				GameObject item = (GameObject)NGUITools.AddChild(grid.gameObject, PrefabLoader.GetPrefab("UISingleBattleCardItem"));
+				GameObject item = NGUITools.AddChild(grid.gameObject, PrefabLoader.GetPrefab("UISingleBattleCardItem"));
 				grid.AddChild(item.transform);
 
 				item.GetComponent<UISingleBattleCardItem>().SetCard(
@@ -751,7 +751,7 @@ public class Panel_RegisterCards_SingleBattle : Panel_Base
 			if (data.is_default_card == false && data.card_count <= 0 && data.remain_time <= 0)
 				continue;
 
-			GameObject go = (GameObject)NGUITools.AddChild(grid.gameObject, PrefabLoader.GetPrefab("UISingleBattleCardItem"));
+			GameObject go = NGUITools.AddChild(grid.gameObject, PrefabLoader.GetPrefab("UISingleBattleCardItem"));
 			grid.AddChild(go.transform);
 
 			go.GetComponent<UISingleBattleCardItem>().SetCard(
@@ -828,7 +828,7 @@ public class Panel_RegisterCards_SingleBattle : Panel_Base
 			if (except_igras_key.Contains(item._key))
 				continue;
 			
-			GameObject go = (GameObject)NGUITools.AddChild(grid.gameObject, PrefabLoader.GetPrefab("UISingleBattleCardItem"));
+			GameObject go = NGUITools.AddChild(grid.gameObject, PrefabLoader.GetPrefab("UISingleBattleCardItem"));
 			grid.AddChild(go.transform);
 
 			go.GetComponent<UISingleBattleCardItem>().SetCard(

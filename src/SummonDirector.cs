@@ -47,7 +47,7 @@ public class SummonDirector : Singleton<SummonDirector> {
             _effect = null;
         }
 
-        _effect = Instantiate(PrefabLoader.GetPrefab("Effect_Summon")) as GameObject;
+        _effect = Instantiate(PrefabLoader.GetPrefab("Effect_Summon"));
 
         if (_effect != null)
         {

@@ -36,9 +36,9 @@ public class UICardSlot : MonoBehaviour {
             sprite_bg.spriteName = "Item_Slot";
 	    }
 	    SetTexture();
-	    // The bool cast uses Unity's object test, so it is false both for null and for a destroyed
+	    // This uses Unity's object test, so it is false both for null and for a destroyed
 	    // texture.
-	    if ((bool)texture_igras)
+	    if (texture_igras)
 	    {
 	        texture_igras.enabled = true;
 	    }
@@ -50,7 +50,7 @@ public class UICardSlot : MonoBehaviour {
 
 	public void SetEnableDeleteButton(bool enable)
 	{
-		if ((bool)button_delete)
+		if (button_delete)
 		{
 			button_delete.gameObject.SetActive(enable);
 		}
@@ -62,7 +62,7 @@ public class UICardSlot : MonoBehaviour {
 		{
 			sprite_bg.spriteName = "Item_Slot_Back";
 		}
-		if ((bool)texture_igras)
+		if (texture_igras)
 		{
 			texture_igras.enabled = false;
 		}
