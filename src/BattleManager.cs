@@ -552,7 +552,7 @@ public class BattleManager : Singleton<BattleManager>, EventSystem.Listener {
                     allSkillList.Add(i);
                 }
 
-                for (int i = 0; allSkillList.Count > 0; --i, ++i)
+                while (allSkillList.Count > 0)
                 {
                     int selected = UnityEngine.Random.Range(0, allSkillList.Count);
                     randomSkillList[j].Add(allSkillList[selected]);
@@ -711,10 +711,9 @@ public class BattleManager : Singleton<BattleManager>, EventSystem.Listener {
 
         int count = first_skills.Count == second_skills.Count ? first_skills.Count : first_skills.Count * second_skills.Count;
 
-        int count2 = 0;
         int index1 = 0;
         int index2 = 0;
-        for (; count2 < count; ++count2)
+        for (int i = 0; i < count; ++i)
         {
             var first = first_skills[index1];
             var second = second_skills[index2];

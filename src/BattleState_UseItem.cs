@@ -69,8 +69,6 @@ public class BattleState_UseItem : FSMState<GlobalDefines.eFSM_Battle_State>
 
     private IEnumerator CoUseAnimEventCheck()
     {
-        float curTime = 0f;
-
         while (true)
         {
             Igras igras_1 = BattleManager.Instance.GetIgras(GlobalDefines.ePlayerType._1);
@@ -79,7 +77,6 @@ public class BattleState_UseItem : FSMState<GlobalDefines.eFSM_Battle_State>
                 && (igras_2.ItemTableInfo == null || _UseAnimEvent_2))
                 break;
 
-            curTime += Time.deltaTime;
             yield return null;
         }
 
@@ -135,7 +132,6 @@ public class BattleState_UseItem : FSMState<GlobalDefines.eFSM_Battle_State>
 
     private IEnumerator CoRocky()
     {
-        Igras[] igrases = BattleManager.Instance.Igrases;
         for (GlobalDefines.ePlayerType type = GlobalDefines.ePlayerType._1; type < GlobalDefines.ePlayerType.Max; ++type)
         {
             Igras character = BattleManager.Instance.GetIgras(type);
@@ -153,7 +149,6 @@ public class BattleState_UseItem : FSMState<GlobalDefines.eFSM_Battle_State>
 
     private IEnumerator CoUseHp()
     {
-        Igras[] igrases = BattleManager.Instance.Igrases;
         for (GlobalDefines.ePlayerType type = GlobalDefines.ePlayerType._1; type < GlobalDefines.ePlayerType.Max; ++type)
         {
             Igras character = BattleManager.Instance.GetIgras(type);
@@ -180,7 +175,6 @@ public class BattleState_UseItem : FSMState<GlobalDefines.eFSM_Battle_State>
 
     private IEnumerator CoUseOtherItem()
     {
-        Igras[] igrases = BattleManager.Instance.Igrases;
         for (GlobalDefines.ePlayerType type = GlobalDefines.ePlayerType._1; type < GlobalDefines.ePlayerType.Max; ++type)
         {
             Igras character = BattleManager.Instance.GetIgras(type);

@@ -15,14 +15,13 @@ public class Panel_AppVersion : MonoBehaviour
 		var txt = Resources.Load ("version") as TextAsset;
 		labelVersion.text = "Version " + txt.text;
 
-		string arr = txt.text;
 		// Needs at least three numeric parts. For example, "1.2.3" gives {1, 2, 3}, and any parts
 		// after the third are ignored.
-		string[] ar = arr.Split ('.');
+		string[] versionParts = txt.text.Split ('.');
 		GameOption.appversion = new int[] {
-			System.Convert.ToInt32 (ar [0]),
-			System.Convert.ToInt32 (ar [1]),
-			System.Convert.ToInt32 (ar [2])
+			System.Convert.ToInt32 (versionParts [0]),
+			System.Convert.ToInt32 (versionParts [1]),
+			System.Convert.ToInt32 (versionParts [2])
 		};
 	}
 }
