@@ -27,7 +27,7 @@ public class BattleRoundEndChecker : MonoBehaviour
             counts[(int)actionTypes[iter]]++;
 
         if (counts[(int)GlobalDefines.eActionType.RangeCharge] > 0)
-            StartCoroutine(CheckLoop_RangeCharge_RangeCharge());
+            StartCoroutine(CheckLoop_RangeCharge());
         else
             StartCoroutine(CheckLoop_Normal());
     }
@@ -48,7 +48,7 @@ public class BattleRoundEndChecker : MonoBehaviour
         EventSystem.Handler.Broadcast(new EventSystem.Msg.RoundEnded());
     }
 
-    IEnumerator CheckLoop_RangeCharge_RangeCharge()
+    IEnumerator CheckLoop_RangeCharge()
     {
         while (true)
         {

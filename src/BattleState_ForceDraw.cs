@@ -77,14 +77,14 @@ public class BattleState_ForceDraw : FSMState<GlobalDefines.eFSM_Battle_State>
             yield break;
 
         blur.enabled = true;
-        float TargetRadius = blur.Sharpness;
-        float TargetIntensity = blur.Darkness;
+        float startSharpness = blur.Sharpness;
+        float startDarkness = blur.Darkness;
 
         float curTime = 0f;
         while (curTime < 1.5f)
         {
-            blur.Sharpness = Mathf.Lerp(TargetRadius, 0f, curTime);
-            blur.Darkness = Mathf.Lerp(TargetIntensity, 0f, curTime);
+            blur.Sharpness = Mathf.Lerp(startSharpness, 0f, curTime);
+            blur.Darkness = Mathf.Lerp(startDarkness, 0f, curTime);
 
             yield return null;
             curTime += Time.unscaledDeltaTime;

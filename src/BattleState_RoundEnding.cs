@@ -14,17 +14,17 @@ public class BattleState_RoundEnding : FSMState<GlobalDefines.eFSM_Battle_State>
         Igras[] igrases = BattleManager.Instance.Igrases;
         for (GlobalDefines.ePlayerType type = GlobalDefines.ePlayerType._1; type < GlobalDefines.ePlayerType.Max; ++type)
         {
-            Igras skillProvider = igrases[(int)type];
-            Igras skillTarget = igrases[(int)(type == GlobalDefines.ePlayerType._1 ? GlobalDefines.ePlayerType._2 : GlobalDefines.ePlayerType._1)];
+            Igras igras = igrases[(int)type];
+            Igras enemyIgras = igrases[(int)(type == GlobalDefines.ePlayerType._1 ? GlobalDefines.ePlayerType._2 : GlobalDefines.ePlayerType._1)];
 
             //double 게이지 체크
-            if (skillProvider.DoubleGauge < 1f)
+            if (igras.DoubleGauge < 1f)
             {
-                skillProvider.IsDoubleDamage = false;
-                skillProvider.ShowDoubleDamageEffect(false);
+                igras.IsDoubleDamage = false;
+                igras.ShowDoubleDamageEffect(false);
             }
             //방향 돌림
-            skillProvider.transform.eulerAngles = NativeSingleton<Terrain>.Instance.GetDirection(skillProvider.transform.position, skillTarget.transform.position);
+            igras.transform.eulerAngles = NativeSingleton<Terrain>.Instance.GetDirection(igras.transform.position, enemyIgras.transform.position);
         }        
 
         if (igrases[(int)GlobalDefines.ePlayerType._1].Hp <= 0

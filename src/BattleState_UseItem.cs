@@ -206,44 +206,44 @@ public class BattleState_UseItem : FSMState<GlobalDefines.eFSM_Battle_State>
 
     private void AddBuff(Igras provider, Igras target, CYVATIX.TBL.Table_Item.Data.Values itemTableInfo)
     {
-        GlobalDefines.eBuffType eBuffType = GlobalDefines.eBuffType.None;
+        GlobalDefines.eBuffType buffType = GlobalDefines.eBuffType.None;
 
         switch (itemTableInfo._itemEffectType)
         {
             case CYVATIX.TBL.Table_Enum.eItemEffectType._Hp:
-                eBuffType = GlobalDefines.eBuffType.Hp;
+                buffType = GlobalDefines.eBuffType.Hp;
                 break;
 
             case CYVATIX.TBL.Table_Enum.eItemEffectType._Att:
-                eBuffType = GlobalDefines.eBuffType.Att;
+                buffType = GlobalDefines.eBuffType.Att;
                 break;
 
             case CYVATIX.TBL.Table_Enum.eItemEffectType._Def:
-                eBuffType = GlobalDefines.eBuffType.Def;
+                buffType = GlobalDefines.eBuffType.Def;
                 break;
 
             case CYVATIX.TBL.Table_Enum.eItemEffectType._Charge_RangeCharge:
-                eBuffType = GlobalDefines.eBuffType.Charge_RangeCharge;
+                buffType = GlobalDefines.eBuffType.Charge_RangeCharge;
                 break;
 
             case CYVATIX.TBL.Table_Enum.eItemEffectType._Counter:
-                eBuffType = GlobalDefines.eBuffType.Counter;
+                buffType = GlobalDefines.eBuffType.Counter;
                 break;
 
             case CYVATIX.TBL.Table_Enum.eItemEffectType._Evasion:
-                eBuffType = GlobalDefines.eBuffType.Evasion;
+                buffType = GlobalDefines.eBuffType.Evasion;
                 break;
 
             case CYVATIX.TBL.Table_Enum.eItemEffectType._Double:
-                eBuffType = GlobalDefines.eBuffType.Double;
+                buffType = GlobalDefines.eBuffType.Double;
                 break;
 
             case CYVATIX.TBL.Table_Enum.eItemEffectType._Steal:
-                eBuffType = GlobalDefines.eBuffType.Steal;
+                buffType = GlobalDefines.eBuffType.Steal;
                 break;
         }
 
-        target.Buffs.AddBuff(provider.PlayerType, eBuffType, itemTableInfo._durationTurn, itemTableInfo._value);
+        target.Buffs.AddBuff(provider.PlayerType, buffType, itemTableInfo._durationTurn, itemTableInfo._value);
     }
 
     private void StealBuff(Igras Stealer, Igras Victim)

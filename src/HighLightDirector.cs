@@ -50,7 +50,7 @@ public class HighLightDirector : MonoBehaviour, Listener
         if (!igrases[0].IsGoingToDieInThisTurn && !igrases[1].IsGoingToDieInThisTurn)
             yield break;
 
-        eDirectionType isStartDirection = eDirectionType.None;
+        eDirectionType directionType = eDirectionType.None;
         while (true)
         {
             for (int idx_characters = 0; idx_characters < igrases.Length; ++idx_characters)
@@ -60,13 +60,13 @@ public class HighLightDirector : MonoBehaviour, Listener
 
                 if(character.IsGoingToDieInThisTurn)
                 {
-                    isStartDirection = IsStartDirection(character, enemy);
-                    if (isStartDirection != eDirectionType.None)
+                    directionType = GetStartDirection(character, enemy);
+                    if (directionType != eDirectionType.None)
                         break;
                 }
             }
 
-            if (isStartDirection != eDirectionType.None)
+            if (directionType != eDirectionType.None)
                 break;
 
             yield return null;
@@ -74,7 +74,7 @@ public class HighLightDirector : MonoBehaviour, Listener
 
         EventSystem.Handler.Broadcast(new EventSystem.Msg.StartedHighLightDirection());
 
-        switch (isStartDirection)
+        switch (directionType)
         {
             case eDirectionType.NormalSkill:
                 StartCoroutine(TimeScaleDirection_Normal());
@@ -158,7 +158,7 @@ public class HighLightDirector : MonoBehaviour, Listener
         radialBlur.enabled = false;
     }
 
-    private eDirectionType IsStartDirection(Igras me, Igras enemy)
+    private eDirectionType GetStartDirection(Igras me, Igras enemy)
     {
         CYVATIX.TBL.Table_Skill.Data.Values info_me_skill = me.GetSkillTableInfoInCurRound();
         CYVATIX.TBL.Table_Skill.Data.Values info_enemy_skill = enemy.GetSkillTableInfoInCurRound();

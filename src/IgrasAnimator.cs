@@ -449,19 +449,19 @@ public class IgrasAnimator : MonoBehaviour
 	/// <summary>
 	/// 승리 애니메이션 미리보기 코루틴 시작 호출
 	/// </summary>
-	public void PlayVictoryAnimPreview(int info)
+	public void PlayVictoryAnimPreview(int igrasKey)
 	{
 		// 배틀 신에서 재생 시 호출 안함.
 		if (BattleManager.Instance != null && BattleManager.Instance.IsBattleStarted) { return; }
 
 		// Does nothing once a battle has started. Each call starts another endless loop alongside
 		// any loop already running.
-		StartCoroutine(VictoryAnimPreview(info));
+		StartCoroutine(VictoryAnimPreview(igrasKey));
 	}
 	/// <summary>
 	/// 승리 애니메이션을 미리보기로 코루틴 반복 재생
 	/// </summary>
-	IEnumerator VictoryAnimPreview(int skillInfo)
+	IEnumerator VictoryAnimPreview(int igrasKey)
 	{
 		// Looked up once. The weapon swap below expects this component on a fighter named kai.
 		var specialPosition = GetComponent<IgrasSpecialPosition>();
@@ -494,17 +494,17 @@ public class IgrasAnimator : MonoBehaviour
 	/// <summary>
 	/// 승리 애니메이션을 미리보기 코루틴 시작
 	/// </summary>
-	public void PlayVictoryAnimPreview_OneShot(int info)
+	public void PlayVictoryAnimPreview_OneShot(int igrasKey)
 	{
 		// 배틀 신에서 재생 시 호출 안함.
 		if (BattleManager.Instance != null && BattleManager.Instance.IsBattleStarted) { return; }
 
-		StartCoroutine(VictoryAnimPreview_OneShot(info));
+		StartCoroutine(VictoryAnimPreview_OneShot(igrasKey));
 	}
 	/// <summary>
 	/// 승리 애니메이션을 미리보기로 코루틴 한번만 재생
 	/// </summary>
-	IEnumerator VictoryAnimPreview_OneShot(int skillInfo)
+	IEnumerator VictoryAnimPreview_OneShot(int igrasKey)
 	{
 		// 배틀 신에서 재생 시 호출 안함.
 		if (BattleManager.Instance != null && BattleManager.Instance.IsBattleStarted) { yield break; }

@@ -88,16 +88,16 @@ public class IgrasState_Charge : FSMState<GlobalDefines.eFSM_Igras_State>
     {
         // As in Evasion: contact when the fighter has passed the opponent, or when the two are
         // closer than the sum of their defence ranges.
-        float dist1 = Mathf.Abs((transform.position - _startPos).magnitude);
-        float dist2 = Mathf.Abs((_enemy.transform.position - _startPos).magnitude);
+        float travelled = Mathf.Abs((transform.position - _startPos).magnitude);
+        float enemyFromStart = Mathf.Abs((_enemy.transform.position - _startPos).magnitude);
 
-        if(dist1 > dist2)
+        if(travelled > enemyFromStart)
             return true;
 
-        float dist3 = Mathf.Abs((_me.transform.position - _enemy.transform.position).magnitude);
-        float dist4 = _me.TableInfo._defRange + _enemy.TableInfo._defRange;
+        float gapToEnemy = Mathf.Abs((_me.transform.position - _enemy.transform.position).magnitude);
+        float contactRange = _me.TableInfo._defRange + _enemy.TableInfo._defRange;
 
-        return dist3 < dist4;
+        return gapToEnemy < contactRange;
     }
 
     private IEnumerator ChargeToEnemy()

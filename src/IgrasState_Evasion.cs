@@ -144,19 +144,19 @@ public class IgrasState_Evasion : FSMState<GlobalDefines.eFSM_Igras_State>
         // Contact test used by every path. It is true when the fighter has moved farther from its
         // start than the opponent stands from that start, meaning it has reached or passed the
         // opponent.
-        float dist1 = Mathf.Abs((transform.position - _startPos).magnitude);
-        float dist2 = Mathf.Abs((_enemy.transform.position - _startPos).magnitude);
+        float travelled = Mathf.Abs((transform.position - _startPos).magnitude);
+        float enemyFromStart = Mathf.Abs((_enemy.transform.position - _startPos).magnitude);
 
-        if(dist1 > dist2)
+        if(travelled > enemyFromStart)
             return true;
 
-        float dist3 = Mathf.Abs((_me.transform.position - _enemy.transform.position).magnitude);
+        float gapToEnemy = Mathf.Abs((_me.transform.position - _enemy.transform.position).magnitude);
         // Otherwise contact means the fighters are closer than the sum of their defence ranges;
         // ranges of 0.5 and 0.7, for example, give contact when they are less than 1.2 units
         // apart.
-        float dist4 = _me.TableInfo._defRange + _enemy.TableInfo._defRange;
+        float contactRange = _me.TableInfo._defRange + _enemy.TableInfo._defRange;
 
-        if(dist3 < dist4)
+        if(gapToEnemy < contactRange)
             return true;
 
         return false;
@@ -233,42 +233,42 @@ public class IgrasState_Evasion : FSMState<GlobalDefines.eFSM_Igras_State>
         // Searches for an in-bounds landing point 2.3 units away, angled to either side of the
         // facing. It tries 55 degrees first, then 52, 49 and 46, taking a random side first and
         // the other side second, so there are at most eight candidates.
-        float angleX = 55;
-        while(angleX >= 45)
+        float angleOffset = 55;
+        while(angleOffset >= 45)
         {
-            float[] angles = new float[2] { transform.eulerAngles.y - angleX, transform.eulerAngles.y + angleX };
+            float[] angles = new float[2] { transform.eulerAngles.y - angleOffset, transform.eulerAngles.y + angleOffset };
 
             // 1) First attempt.
-            int temp = Random.Range(0, 2);
+            int side = Random.Range(0, 2);
 
             // Unity yaw 0 faces +z, so sine gives the x offset and cosine the z offset; facing yaw
             // 0 at -55 degrees, for example, the point lies about (-1.88, 0, 1.32) away.
-            targetPos.x = transform.position.x + Mathf.Sin(angles[temp] * Mathf.Deg2Rad) * 2.3f;
-            targetPos.z = transform.position.z + Mathf.Cos(angles[temp] * Mathf.Deg2Rad) * 2.3f;
+            targetPos.x = transform.position.x + Mathf.Sin(angles[side] * Mathf.Deg2Rad) * 2.3f;
+            targetPos.z = transform.position.z + Mathf.Cos(angles[side] * Mathf.Deg2Rad) * 2.3f;
 
             if(JiniUtilities.NativeSingleton<Terrain>.Instance.IsInBounds(targetPos) == true)
             {
-                targetAngle = angles[temp];
+                targetAngle = angles[side];
                 break;
             }
 
 
             // 2) Second attempt.
-            temp = temp == 0 ? 1 : 0;
+            side = side == 0 ? 1 : 0;
 
-            targetPos.x = transform.position.x + Mathf.Sin(angles[temp] * Mathf.Deg2Rad) * 2.3f;
-            targetPos.z = transform.position.z + Mathf.Cos(angles[temp] * Mathf.Deg2Rad) * 2.3f;
+            targetPos.x = transform.position.x + Mathf.Sin(angles[side] * Mathf.Deg2Rad) * 2.3f;
+            targetPos.z = transform.position.z + Mathf.Cos(angles[side] * Mathf.Deg2Rad) * 2.3f;
 
             if (JiniUtilities.NativeSingleton<Terrain>.Instance.IsInBounds(targetPos) == true)
             {
-                targetAngle = angles[temp];
+                targetAngle = angles[side];
                 break;
             }
 
             // If none of the eight points is in bounds, the loop ends at 43 with targetAngle at 0
             // and targetPos at the last candidate; the per-frame clamp below still keeps the
             // fighter within the terrain edges.
-            angleX -= 3;
+            angleOffset -= 3;
         }
 
        

@@ -27,7 +27,7 @@ public class IgrasState_Grabbed : FSMState<GlobalDefines.eFSM_Igras_State>
         GetComponentInChildren<IgrasAnimator>().PlayAnimation(GlobalDefines.IgrasAnimationType.grabbed);
 
 
-        AttackToEnemy();
+        AttachToEnemy();
     }
 
     // Exit.
@@ -60,18 +60,18 @@ public class IgrasState_Grabbed : FSMState<GlobalDefines.eFSM_Igras_State>
 
     // Method.
     //=====================================================
-    private void AttackToEnemy()
+    private void AttachToEnemy()
     {
         // Offset from this fighter's root to its own grabbed point. Negating it as the local
         // position places that point on the opponent's grab transform, so the fighter moves with
         // the opponent's animation.
-        Transform meTarget = _me.GetSpecialTransform(_me.TableInfo._grabbedPosition);
-        Vector3 dist = meTarget.position - transform.position;
+        Transform grabbedPoint = _me.GetSpecialTransform(_me.TableInfo._grabbedPosition);
+        Vector3 offset = grabbedPoint.position - transform.position;
 
-        Transform grabbed = _enemy.GetSpecialTransform(_enemySkillInfo._grabPosition);
+        Transform grabPoint = _enemy.GetSpecialTransform(_enemySkillInfo._grabPosition);
 
-        transform.parent = grabbed;
-        transform.localPosition = -dist;
+        transform.parent = grabPoint;
+        transform.localPosition = -offset;
     }
 
     private void DetachToEnemy()

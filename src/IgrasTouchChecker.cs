@@ -45,10 +45,10 @@ public class IgrasTouchChecker : MonoBehaviour, EventSystem.Listener
                     RaycastHit hit;
                     if (Physics.Raycast(Camera.main.ScreenPointToRay(screenPos), out hit, 500.0f, Mask) == true)
                     {
-                        var me = hit.collider.GetComponent<Igras>();
-                        if (me)
+                        var touchedIgras = hit.collider.GetComponent<Igras>();
+                        if (touchedIgras)
                         {
-                            me.DoubleGauge += me.TableInfo._doubleGaugeUp;
+                            touchedIgras.DoubleGauge += touchedIgras.TableInfo._doubleGaugeUp;
                         }
                     }
                 }

@@ -108,16 +108,16 @@ public class ObjectPools : Singleton<ObjectPools> {
         _spawnPool.DespawnAll();
     }
 	
-	public void Despawn(Transform prefab)
+	public void Despawn(Transform instance)
     {
-		if(prefab == null)
+		if(instance == null)
 		{
 			return;
 		}
 		// The instance moves back under the pool group first, so destroying the parent it was
 		// spawned under does not destroy the pooled instance.
-		prefab.parent = _spawnPool.group;
-		prefab.gameObject.SetActive(false);
-		_spawnPool.Despawn (prefab);
+		instance.parent = _spawnPool.group;
+		instance.gameObject.SetActive(false);
+		_spawnPool.Despawn (instance);
     }
 }

@@ -116,17 +116,17 @@ public class ProjectileManager : MonoBehaviour, EventSystem.Listener
             return false;
         }
 
-        List<Projectile> otherProjectiles = new List<Projectile>();
+        List<Projectile> throwerProjectiles = new List<Projectile>();
 
         for (int n = 0; n < _projectiles.Count; n++)
         {
             if (_projectiles[n].Thrower.PlayerType == thrower)
             {
-                otherProjectiles.Add(_projectiles[n]);
+                throwerProjectiles.Add(_projectiles[n]);
             }
         }
 
-        if (otherProjectiles.Count == 0 || (otherProjectiles.Count == 1 && otherProjectiles[0] == projectile))
+        if (throwerProjectiles.Count == 0 || (throwerProjectiles.Count == 1 && throwerProjectiles[0] == projectile))
         {
             return true;
         }

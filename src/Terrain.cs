@@ -88,10 +88,10 @@ public class Terrain : NativeSingleton<Terrain>
     {
         // Atan2 of the x offset over the z offset gives the yaw from +z toward +x, so a target
         // straight along +x yields 90 degrees.
-        var rad = new Vector2(target.z - own.z, target.x - own.x);
-        var degX = Mathf.Atan2(rad.y, rad.x) * Mathf.Rad2Deg;
+        var offset = new Vector2(target.z - own.z, target.x - own.x);
+        var yaw = Mathf.Atan2(offset.y, offset.x) * Mathf.Rad2Deg;
 
-        return new Vector3(0, degX, 0);
+        return new Vector3(0, yaw, 0);
     }
 
     /// <summary>
