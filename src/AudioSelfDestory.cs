@@ -2,16 +2,16 @@ using UnityEngine;
 
 public class AudioSelfDestory : MonoBehaviour 
 {
-	AudioSource obj;
+	AudioSource audioSource;
 
 	void Start () 
 	{
-		obj = this.gameObject.GetComponent<AudioSource>();
+		audioSource = this.gameObject.GetComponent<AudioSource>();
 	}
 	
 	void Update () 
 	{
-		if( obj != null && obj.isPlaying == false )
+		if( audioSource != null && audioSource.isPlaying == false )
 		{
 			DestroyImmediate(this.gameObject);
 		}

@@ -55,14 +55,14 @@ public class Panel_Base : MonoBehaviour
 		{
 			this.Invoke("PlayPanelOpneAudio", 0.1f);
 
-            int Mdepth = 0;
+            int panelDepth = 0;
             int depth = NGUITools.CalculateNextDepth(UIRoot.list[0].gameObject);
             depth = NGUITools.AdjustDepth(gameObject, depth + 1);
 
             if (gameObject.GetComponent<UIPanel>())
             {
                 gameObject.GetComponent<UIPanel>().RebuildAllDrawCalls();
-                Mdepth = Mathf.Max(Mdepth, gameObject.GetComponent<UIPanel>().depth);
+                panelDepth = Mathf.Max(panelDepth, gameObject.GetComponent<UIPanel>().depth);
             }
             
             UIPanel[] childPanels = transform.GetComponentsInChildren<UIPanel>();
@@ -76,9 +76,9 @@ public class Panel_Base : MonoBehaviour
 			// parented to this panel's parent, not to the panel.
 			if(goBackground) Destroy (goBackground);
 			goBackground = NGUITools.AddChild(transform.parent.gameObject, PrefabLoader.GetPrefab("UIBackground"));
-            // Mdepth is the panel's own depth after adjustment, floored at zero, so the background
+            // panelDepth is the panel's own depth after adjustment, floored at zero, so the background
             // sits one layer below it. A panel at depth 12 gets a background at 11.
-            goBackground.GetComponent<UIPanel>().depth = Mdepth - 1;
+            goBackground.GetComponent<UIPanel>().depth = panelDepth - 1;
 
 			if(showPopupAnimaiton)
 			{

@@ -109,10 +109,10 @@ public class Panel_Hud : Panel_Base, EventSystem.Listener
 
         if (msg.Type == EventSystem.eType.RoundStarted)
         {
-            var igras = BattleManager.Instance.Igrases;
-            for (int i = 0; i < igras.Length; i++)
+            var igrases = BattleManager.Instance.Igrases;
+            for (int i = 0; i < igrases.Length; i++)
             {
-                ShowSkillType(igras[i]);
+                ShowSkillType(igrases[i]);
             }
         }
         else if (msg.Type == EventSystem.eType.IgrasHpChanged)

@@ -783,10 +783,10 @@ public class Panel_RegisterCards_FriendBattle : Panel_Base
                     {
                         cached_card_key.Add(item._consume_card_id);
 
-                        GameObject tpgo = NGUITools.AddChild(grid.gameObject, PrefabLoader.GetPrefab("UISingleBattleCardItem"));
-                        grid.AddChild(tpgo.transform);
+                        GameObject go = NGUITools.AddChild(grid.gameObject, PrefabLoader.GetPrefab("UISingleBattleCardItem"));
+                        grid.AddChild(go.transform);
 
-                        tpgo.GetComponent<UISingleBattleCardItem>().SetCard(item,
+                        go.GetComponent<UISingleBattleCardItem>().SetCard(item,
                          TableManager.GetString(item._name),
                          GenericSingleton<GamePlayer>.Instance.GetSkillCardCount(item._consume_card_id).ToString(),
                          GenericSingleton<GamePlayer>.Instance.GetSkillCard(item._consume_card_id).remain_time_string, 

@@ -678,12 +678,12 @@ public class Panel_RegisterCards_SingleBattle : Panel_Base
 		
 		List<int> added_cards = new List<int>();
 		
-		Table_Igras.Data.Values igras_a = Table_Igras.Data.GetItem(playerCurrent.igras_key);
+		Table_Igras.Data.Values current_igras = Table_Igras.Data.GetItem(playerCurrent.igras_key);
 		Table_Skill.Data.Values[] list = GamePlayer.Instance.ConvertSkillCards();
 		foreach (Table_Skill.Data.Values skill in list)
 		{
 			bool has_skill = false;
-			foreach (int key in igras_a._skills)
+			foreach (int key in current_igras._skills)
 			{
 				if (Table_Skill.Data.GetItem(key)._consume_card_id == skill._key)
 				{

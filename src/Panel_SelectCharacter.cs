@@ -135,8 +135,8 @@ public class Panel_SelectCharacter : Panel_Base {
         	int nCount = CYVATIX.TBL.Table_Ban.Data._list.Count;
 			for(int i = 0; i < nCount; i++)
 			{
-				string name = inputName.value.ToLower();
-				if(name.Contains(CYVATIX.TBL.Table_Ban.Data._list[i]._van_name.ToLower()))
+				string lowerName = inputName.value.ToLower();
+				if(lowerName.Contains(CYVATIX.TBL.Table_Ban.Data._list[i]._van_name.ToLower()))
 				{
 					ShowMessage(TableManager.GetString(128));
 					inputName.value = string.Empty;
@@ -204,8 +204,8 @@ public class Panel_SelectCharacter : Panel_Base {
         	int nCount = CYVATIX.TBL.Table_Ban.Data._list.Count;
 			for(int i = 0; i < nCount; i++)
 			{
-				string name = inputName.value.ToLower();
-				if(name.Contains(CYVATIX.TBL.Table_Ban.Data._list[i]._van_name.ToLower()))
+				string lowerName = inputName.value.ToLower();
+				if(lowerName.Contains(CYVATIX.TBL.Table_Ban.Data._list[i]._van_name.ToLower()))
 				{
 					ShowMessage(TableManager.GetString(128));
 					inputName.value = string.Empty;

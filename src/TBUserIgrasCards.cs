@@ -7,5 +7,5 @@ using System.Collections.Generic;
 public class TBUserIgrasCards : TBUserCards
 {
     public TBUserIgrasCards(IDictionary<string, object> row) : base(row) { }
-    public TBUserIgrasCards(int a, int b, int card_id, int card_count, DateTime timelimit, bool is_default_card) : base(a, b, card_id, card_count, timelimit, is_default_card) { }
+    public TBUserIgrasCards(int unused1, int unused2, int card_id, int card_count, DateTime timelimit, bool is_default_card) : base(unused1, unused2, card_id, card_count, timelimit, is_default_card) { }
 }

@@ -60,7 +60,7 @@ public class UIItemSpawner : MonoSingleton<UIItemSpawner>
         PoolManager.Pools.Create("UIItem");
     }
 
-    public void Spawn(Transform target, Table_Enum.eItemEffectType buffType, int value)
+    public void Spawn(Transform target, Table_Enum.eItemEffectType itemEffectType, int value)
     {
         var spawned = PoolManager.Pools["UIItem"].Spawn(prefabUIItem);
         // The despawn is scheduled at spawn time, so every popup is returned after two seconds,
@@ -68,7 +68,7 @@ public class UIItemSpawner : MonoSingleton<UIItemSpawner>
         PoolManager.Pools["UIItem"].Despawn(spawned, 2f);
 
         spawned.SetParent(transform);
-        var uiDamage = spawned.GetComponent<UIItem>();
-        uiDamage.Init(target, buffType, value, GameCamera, HUDCamera);
+        var uiItem = spawned.GetComponent<UIItem>();
+        uiItem.Init(target, itemEffectType, value, GameCamera, HUDCamera);
     }
 }

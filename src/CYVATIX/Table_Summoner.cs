@@ -94,11 +94,11 @@ namespace CYVATIX
                     }
 
                     FileStream fs = new FileStream(directoryPath + @"\" + _fileName, System.IO.FileMode.Open);
-                    Byte[] Buffer = new Byte[fs.Length];
-                    fs.Read(Buffer, 0, Buffer.Length);
+                    Byte[] buffer = new Byte[fs.Length];
+                    fs.Read(buffer, 0, buffer.Length);
                     fs.Close();
 
-                    MemoryStream ms = new MemoryStream(Buffer);
+                    MemoryStream ms = new MemoryStream(buffer);
                     ReadTbl(ms);
                     ms.Close();
                 }
